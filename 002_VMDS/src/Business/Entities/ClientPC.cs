@@ -1,0 +1,6 @@
+namespace VMDS.Business.Entities
+{
+    public partial class ClientPC
+    {
+    }
+}

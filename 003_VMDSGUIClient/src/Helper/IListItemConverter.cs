@@ -1,0 +1,11 @@
+namespace VMDS.GUIClient.Helper
+{
+    /// <summary>
+    /// Maps items between a master list and a target list, in both directions.
+    /// </summary>
+    public interface IListItemConverter
+    {
+        object Convert (object masterListItem);
+        object ConvertBack (object targetListItem);
+    }
+}

@@ -1,0 +1,134 @@
+using System;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.ServiceModel.Description;
+using System.ServiceModel.Discovery;
+using System.Threading;
+using VMDS.Services.Contracts;
+using VMDS.Services.MainService;
+using VMDS.Settings;
+
+namespace VMDS.Services.Hosts
+{
+    public class ManagerServiceHost
+    {
+
+
+        ServiceHost sampleServiceHost;
+        static string GetFQDN()
+        {
+            string domainName = IPGlobalProperties.GetIPGlobalProperties().DomainName;
+            string hostName = System.Net.Dns.GetHostName();
+
+            string fqdn = "";
+            if (!hostName.Contains(domainName))
+                fqdn = hostName + "." + domainName;
+            else
+                fqdn = hostName;
+            return fqdn;
+        }
+        int FindAvailablePort()
+        {
+           
+            Mutex mutex = new Mutex(false, "ServiceModelEx.DiscoveryHelper.FindAvailablePort");
+            try
+            {
+                mutex.WaitOne();
+                IPEndPoint IPEndPoint = new IPEndPoint(IPAddress.Any, 0);
+                using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+                {
+                    socket.Bind(IPEndPoint);
+                    IPEndPoint endPoint = socket.LocalEndPoint as IPEndPoint;
+                    return endPoint.Port;
+                }
+            }
+            finally
+            {
+                mutex.ReleaseMutex();
+            }
+        }
+        string p = ServerConfiguration.UpdatePath;
+        public void Open()
+        {
+            NetTcpBinding tcpBindingWithNoSecurity = new NetTcpBinding()
+            {
+                CloseTimeout = TimeSpan.FromMinutes(10),
+                SendTimeout = TimeSpan.FromMinutes(10),
+                OpenTimeout = TimeSpan.FromMinutes(10),
+                ReceiveTimeout = TimeSpan.FromMinutes(10),
+                MaxBufferPoolSize = int.MaxValue,
+                MaxReceivedMessageSize = int.MaxValue,
+                Security = { Mode = SecurityMode.Message, Message = { ClientCredentialType = MessageCredentialType.Windows } },
+                MaxConnections=10000,
+                
+                MaxBufferSize=int.MaxValue
+                
+            };
+            NetTcpBinding mexBindingWithNoSecurity = new NetTcpBinding()
+            {
+                CloseTimeout = TimeSpan.FromMinutes(10),
+                SendTimeout = TimeSpan.FromMinutes(10),
+                OpenTimeout = TimeSpan.FromMinutes(10),
+                ReceiveTimeout = TimeSpan.FromMinutes(10),
+                MaxBufferPoolSize = int.MaxValue,
+                MaxReceivedMessageSize = int.MaxValue,
+                Security = { Mode = SecurityMode.None },
+                MaxBufferSize=int.MaxValue
+                
+            };
+            tcpBindingWithNoSecurity.ReaderQuotas.MaxArrayLength = int.MaxValue;
+            mexBindingWithNoSecurity.ReaderQuotas.MaxArrayLength = int.MaxValue;
+            tcpBindingWithNoSecurity.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
+            mexBindingWithNoSecurity.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
+           
+
+            sampleServiceHost = new ServiceHost(typeof(MainService.MainService));
+            sampleServiceHost.Description.Behaviors.Clear();
+            ServiceBehaviorAttribute serviceBehavior = new ServiceBehaviorAttribute()
+            {
+                InstanceContextMode = InstanceContextMode.PerCall,
+                ConcurrencyMode = ConcurrencyMode.Multiple,
+                MaxItemsInObjectGraph = int.MaxValue,
+                AutomaticSessionShutdown = true
+
+            };
+            sampleServiceHost.Description.Behaviors.Add(serviceBehavior);
+            ServiceThrottlingBehavior throttleBehavior = new ServiceThrottlingBehavior();
+
+            throttleBehavior.MaxConcurrentCalls = 10000;
+            throttleBehavior.MaxConcurrentSessions = 10000;
+            throttleBehavior.MaxConcurrentInstances = 10000;
+            sampleServiceHost.Description.Behaviors.Add(throttleBehavior);
+            //Enable metadata publishing.
+            ServiceMetadataBehavior smb = new ServiceMetadataBehavior();
+            smb.HttpGetEnabled = false;
+            sampleServiceHost.Description.Behaviors.Add(smb);
+
+            // Enable exception details on faults
+            ServiceDebugBehavior stp = new ServiceDebugBehavior();
+            stp.HttpHelpPageEnabled = true;
+            stp.HttpsHelpPageEnabled = true;
+
+            stp.IncludeExceptionDetailInFaults = true;
+            sampleServiceHost.Description.Behaviors.Add(stp);
+
+            sampleServiceHost.Credentials.WindowsAuthentication.IncludeWindowsGroups = true;
+            sampleServiceHost.Credentials.WindowsAuthentication.AllowAnonymousLogons = false;
+
+            string base_adress = "net.tcp://" + GetFQDN()+ ":1234/vmds";
+            string base_adress_mex = "net.tcp://" + GetFQDN() + ":1235/vmds/mex";
+          
+            sampleServiceHost.AddServiceEndpoint(typeof(IMainServiceContract), tcpBindingWithNoSecurity, base_adress);
+            sampleServiceHost.AddServiceEndpoint(typeof(IMetadataExchange), mexBindingWithNoSecurity, base_adress_mex);
+            ServiceDiscoveryBehavior discoverybehaviour = new ServiceDiscoveryBehavior();
+            sampleServiceHost.Description.Behaviors.Add(discoverybehaviour);
+            sampleServiceHost.AddServiceEndpoint(new UdpDiscoveryEndpoint());
+            sampleServiceHost.Authorization.ImpersonateCallerForAllOperations = false;
+            sampleServiceHost.Open();
+           
+
+        }
+    }
+}
