@@ -1,6 +1,6 @@
 namespace VMDS.Data {
-    using System.Data.Objects;
-    using System.Data.EntityClient;
+    using System.Data.Entity.Core.Objects;
+    using System.Data.Entity.Core.EntityClient;
     
     /// <summary>
     /// There are no comments for ModelContainer in the schema.

@@ -4,7 +4,7 @@ using System.Data.Objects.DataClasses;
 using System.Xml.Serialization;
 
 namespace VMDS.Business.Entities {
-    public class ClientPC {
+    public partial class ClientPC {
         public virtual int Id { get; set; }
         public virtual string IP { get; set; } // не является первичным ключем
         public virtual string Name { get; set; }

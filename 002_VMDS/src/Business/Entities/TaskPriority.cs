@@ -8,7 +8,7 @@ namespace VMDS.Business.Entities
     {
         TaskPriorities _priority;
 
-        public int Value { get; set; } //For persistency
+        public int Value { get { return getValue(); } set { setValue(value); } } //For persistency
 
         public TaskPriorities EnumValue 
         {

@@ -45,7 +45,7 @@ namespace VMDS.Business.Entities
             return s.EnumValue;
         }
 
-        public int Value { get; set; } //For persistency
+        public int Value { get { return getValue(); } set { setValue(value); } } //For persistency
 
     }
 }
