@@ -36,6 +36,7 @@ namespace VMDS.Tests
             Assert.Equal(id + 1, second);
 
             VM vm = new SqlDataGateway().GetVM(id);
+            Assert.Equal(typeof(VM), vm.GetType());
             Assert.Equal("Win7", vm.Name);
             Assert.Equal(3, vm.OSId);
             Assert.Null(vm.SubjectId);

@@ -10,7 +10,8 @@ namespace VMDS.Data
     /// </summary>
     public class SqlDataGateway : IEntityCrud
     {
-        private ModelContainer _db = new ModelContainer();
+        // Entities cross WCF as plain objects: the serializer does not know EF's proxy types.
+        private ModelContainer _db = new ModelContainer { ContextOptions = { ProxyCreationEnabled = false } };
 
         public List<VM> GetVMs()
         { 
