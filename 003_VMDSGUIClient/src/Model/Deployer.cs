@@ -152,7 +152,7 @@ namespace VMDS.GUIClient.Model
                 try
                 {
                     //архивация файлов текущего каталога (с указанием полного пути 
-                    fz.CreateZip(zip_path, new FileInfo(LocalPath).DirectoryName, true, null, null);
+                    fz.CreateZip(zip_path, new FileInfo(LocalPath).DirectoryName, true, (string)null, (string)null);
                 }
                 catch (Exception e)
                 {

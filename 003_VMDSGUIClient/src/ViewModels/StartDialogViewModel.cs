@@ -7,7 +7,6 @@ using System.Windows.Input;
 using VMDS.GUIClient.Helper;
 using VMDS.GUIClient.Model;
 using VMDS.Business.Entities;
-using VMDS.GUIClient.Properties;
 using VMDS.Settings;
 using System.Diagnostics;
 

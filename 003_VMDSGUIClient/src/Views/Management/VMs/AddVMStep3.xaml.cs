@@ -4,9 +4,7 @@ namespace VMDS.GUIClient.Views.Management.VMs
     using System.Windows.Controls;
     using Microsoft.Win32;
     using VMDS.Business.Processes;
-    using VMDS.GUIClient.Controls;
     using VMDS.GUIClient.Model;
-    using VMDS.GUIClient.Views.Management.Share;
     
     /// <summary>
     /// Interaction logic for AddVmStep3.xaml
