@@ -50,7 +50,7 @@ namespace VMDS.GUIClient.ViewModels
 
         void Reflesh()
         {
-            
+            NavigationLink = CrossWindowConnector.Pages.VmLibrary;
         }
 
         private bool _vm_sel;
