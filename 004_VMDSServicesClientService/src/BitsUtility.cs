@@ -1,5 +1,5 @@
 using BitsDownloadMgr.Interop;
-using SharpBITS.Base;
+using SharpBits.Base;
 
 namespace VMDS.Services.ClientService
 {

@@ -674,7 +674,7 @@ namespace VMDS.Services.ClientService
                             {
                                 ClientPCId = MyId,
                                 CreatedBy = Environment.UserName,
-                                Priority = (TaskPriority) TaskPriorities.Standart,
+                                Priority = (TaskPriority) TaskPriorities.Medium,
                                 IsManual = true,
                                 VMId = id
                             };
