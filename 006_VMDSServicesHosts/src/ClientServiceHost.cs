@@ -69,7 +69,9 @@ namespace VMDS.Services.Hosts
             sampleServiceHost.Credentials.WindowsAuthentication.IncludeWindowsGroups = true;
 
             sampleServiceHost.AddServiceEndpoint(typeof(IClientServiceContract), tcpBindingWithNoSecurity, baseAddressTcp.ToString());
-            sampleServiceHost.AddServiceEndpoint(typeof(IMetadataExchange), mexBindingWithNoSecurity, mexTcpAddress.ToString());
+            // Mono cannot open a second binding on the same port ("Address already in use"), so there
+            // the metadata endpoint shares the service's binding.
+            sampleServiceHost.AddServiceEndpoint(typeof(IMetadataExchange), Type.GetType("Mono.Runtime") != null ? tcpBindingWithNoSecurity : mexBindingWithNoSecurity, mexTcpAddress.ToString());
 
             sampleServiceHost.Authorization.ImpersonateCallerForAllOperations = false;
 

@@ -78,6 +78,10 @@ namespace VMDS.Services.Hosts
                 MaxBufferSize=int.MaxValue
                 
             };
+            // Mono has no Windows message security (NotImplementedException at Open): there the
+            // endpoint runs without it, the plain stand-in for Windows sign-in.
+            if (Type.GetType("Mono.Runtime") != null)
+                tcpBindingWithNoSecurity.Security.Mode = SecurityMode.None;
             tcpBindingWithNoSecurity.ReaderQuotas.MaxArrayLength = int.MaxValue;
             mexBindingWithNoSecurity.ReaderQuotas.MaxArrayLength = int.MaxValue;
             tcpBindingWithNoSecurity.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
@@ -124,7 +128,7 @@ namespace VMDS.Services.Hosts
             sampleServiceHost.AddServiceEndpoint(typeof(IMetadataExchange), mexBindingWithNoSecurity, base_adress_mex);
             ServiceDiscoveryBehavior discoverybehaviour = new ServiceDiscoveryBehavior();
             sampleServiceHost.Description.Behaviors.Add(discoverybehaviour);
-            sampleServiceHost.AddServiceEndpoint(new UdpDiscoveryEndpoint());
+            sampleServiceHost.Description.Endpoints.Add(new UdpDiscoveryEndpoint());
             sampleServiceHost.Authorization.ImpersonateCallerForAllOperations = false;
             sampleServiceHost.Open();
            
