@@ -71,6 +71,7 @@ namespace VMDS.GUIClient.Model
             // ClientPCs raises no change event, so views bound to it do not see the new list.
             Instance.ClientPCs =new ObservableCollection<ClientPC>( cli.GetPCs());
             Instance.VMs = new ObservableCollection<VM>(cli.GetVMs());
+            Instance.ShareUNC = cli.GetShareUNC();
         }
 
         private void OnProp(string name)
