@@ -2,6 +2,7 @@ using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Transactions;
 using VMDS.Business.Entities;
 using VMDS.Data;
 using Xunit;
@@ -19,6 +20,9 @@ namespace VMDS.Tests
 
         public DataGatewayTests()
         {
+            // Mono's WCF leaves an ambient transaction on a thread that called a service (the hosts'
+            // tests); the connections below would enlist in it and lock the database.
+            Transaction.Current = null;
             File.Delete("vmds_test.db");
             using (var c = new SQLiteConnection("data source=vmds_test.db"))
             {
