@@ -13,7 +13,7 @@ namespace VMDS.Tests
         /// Run as a program by ServerConfigurationWritesDefaultsWhenBlank, so that the entry
         /// assembly that ServerConfiguration reads exists.
         /// </summary>
-        public static void Main()
+        static void Main()
         {
             Console.Write(ServerConfiguration.Share + "|" + ServerConfiguration.UpdatePath);
         }
