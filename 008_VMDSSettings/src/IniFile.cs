@@ -22,23 +22,10 @@ namespace VMDS.Business.Processes
         /// </summary>
         public string IniReadValue(string Section, string Key)
         {
-            if (!File.Exists(path))
-                return "";
-            string current = null;
-            foreach (string raw in File.ReadAllLines(path))
-            {
-                string line = raw.Trim();
-                if (line.StartsWith("[") && line.EndsWith("]"))
-                {
-                    current = line.Substring(1, line.Length - 2).Trim();
-                    continue;
-                }
-                int eq = line.IndexOf('=');
-                if (eq > 0 && String.Equals(current, Section, StringComparison.OrdinalIgnoreCase)
-                    && String.Equals(line.Substring(0, eq).Trim(), Key, StringComparison.OrdinalIgnoreCase))
-                    return line.Substring(eq + 1).Trim();
-            }
-            return "";
+            List<string> lines = ReadLines();
+            int sectionEnd;
+            int i = Find(lines, Section, Key, out sectionEnd);
+            return i < 0 ? "" : lines[i].Substring(lines[i].IndexOf('=') + 1).Trim();
         }
 
         /// <summary>
@@ -47,41 +34,51 @@ namespace VMDS.Business.Processes
         /// </summary>
         public void IniWriteValue(string Section, string Key, string Value)
         {
-            List<string> lines = File.Exists(path) ? new List<string>(File.ReadAllLines(path)) : new List<string>();
+            List<string> lines = ReadLines();
+            int sectionEnd;
+            int i = Find(lines, Section, Key, out sectionEnd);
+            if (i >= 0)
+                lines[i] = Key + "=" + Value;
+            else
+            {
+                if (sectionEnd < 0)
+                {
+                    lines.Add("[" + Section + "]");
+                    sectionEnd = lines.Count - 1;
+                }
+                lines.Insert(sectionEnd + 1, Key + "=" + Value);
+            }
+            File.WriteAllLines(path, lines.ToArray());
+        }
+
+        private List<string> ReadLines()
+        {
+            return File.Exists(path) ? new List<string>(File.ReadAllLines(path)) : new List<string>();
+        }
+
+        /// <summary>
+        /// The index of the key's line in the section, or -1. sectionEnd is the section's last
+        /// non-blank line (its header when it is empty), or -1 when there is no such section.
+        /// </summary>
+        private static int Find(List<string> lines, string Section, string Key, out int sectionEnd)
+        {
             string current = null;
-            int sectionEnd = -1;
+            sectionEnd = -1;
             for (int i = 0; i < lines.Count; i++)
             {
                 string line = lines[i].Trim();
-                if (line.StartsWith("[") && line.EndsWith("]"))
-                {
+                bool header = line.StartsWith("[") && line.EndsWith("]");
+                if (header)
                     current = line.Substring(1, line.Length - 2).Trim();
-                    continue;
-                }
                 if (!String.Equals(current, Section, StringComparison.OrdinalIgnoreCase))
                     continue;
                 if (line.Length > 0)
                     sectionEnd = i;
                 int eq = line.IndexOf('=');
-                if (eq > 0 && String.Equals(line.Substring(0, eq).Trim(), Key, StringComparison.OrdinalIgnoreCase))
-                {
-                    lines[i] = Key + "=" + Value;
-                    File.WriteAllLines(path, lines.ToArray());
-                    return;
-                }
+                if (!header && eq > 0 && String.Equals(line.Substring(0, eq).Trim(), Key, StringComparison.OrdinalIgnoreCase))
+                    return i;
             }
-            if (sectionEnd < 0)
-            {
-                int header = lines.FindIndex(l => String.Equals(l.Trim(), "[" + Section + "]", StringComparison.OrdinalIgnoreCase));
-                if (header < 0)
-                {
-                    lines.Add("[" + Section + "]");
-                    header = lines.Count - 1;
-                }
-                sectionEnd = header;
-            }
-            lines.Insert(sectionEnd + 1, Key + "=" + Value);
-            File.WriteAllLines(path, lines.ToArray());
+            return -1;
         }
     }
 }
