@@ -136,7 +136,11 @@ namespace VMDS.Services.ClientService
         void manager_OnJobModified(object sender, NotificationEventArgs e)
         {
             var p = e.Job.Progress;
-            SetState("Загрузка " + VmOrOsName, p.BytesTotal == 0 ? 0 : (int)(p.BytesTransferred * 100 / p.BytesTotal));
+            string message = "Загрузка " + VmOrOsName;
+            int progress = p.BytesTotal == 0 ? 0 : (int)(p.BytesTransferred * 100 / p.BytesTotal);
+            // BITS reports every block: subscribers hear of a change only when the percent changes.
+            if (message != _message || progress != _progress)
+                SetState(message, progress);
         }
 
         void manager_OnJobError(object sender, NotificationEventArgs e)
