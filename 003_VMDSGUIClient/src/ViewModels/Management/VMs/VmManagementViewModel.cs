@@ -116,9 +116,17 @@ namespace VMDS.GUIClient.ViewModels.Management.VMs
             set { _addscr = value; OnPropertyChanged(() => AddScrVisible); }
         }
 
+        private AddScrDialogViewModel _addscrdialog;
+
+        public AddScrDialogViewModel AddScrDialog
+        {
+            get { return _addscrdialog; }
+            set { _addscrdialog = value; OnPropertyChanged(() => AddScrDialog); }
+        }
+
         public ICommand AddScr
         {
-            get { return new BaseCommand(() => { AddScrVisible = true; }); }
+            get { return new BaseCommand(() => { AddScrDialog = new AddScrDialogViewModel(); AddScrVisible = true; }); }
         }
         #endregion
 
