@@ -138,7 +138,7 @@ namespace VMDS.Services.ClientService
             var p = e.Job.Progress;
             string message = "Загрузка " + VmOrOsName;
             int progress = p.BytesTotal == 0 ? 0 : (int)(p.BytesTransferred * 100 / p.BytesTotal);
-            // BITS reports every block: subscribers hear of a change only when the percent changes.
+            // BITS сообщает о каждом блоке: подписчики узнают об изменении, только когда меняется процент.
             if (message != _message || progress != _progress)
                 SetState(message, progress);
         }

@@ -128,6 +128,7 @@ namespace VMDS.Services.Hosts
             sampleServiceHost.AddServiceEndpoint(typeof(IMetadataExchange), mexBindingWithNoSecurity, base_adress_mex);
             ServiceDiscoveryBehavior discoverybehaviour = new ServiceDiscoveryBehavior();
             sampleServiceHost.Description.Behaviors.Add(discoverybehaviour);
+            // Mono's AddServiceEndpoint throws for a discovery endpoint; Description.Endpoints takes it.
             sampleServiceHost.Description.Endpoints.Add(new UdpDiscoveryEndpoint());
             sampleServiceHost.Authorization.ImpersonateCallerForAllOperations = false;
             sampleServiceHost.Open();

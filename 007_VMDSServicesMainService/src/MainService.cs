@@ -81,8 +81,8 @@ namespace VMDS.Services.MainService
 
         #region Client Side
 
-        private static List<RegPc> OnlinePCs { get; set; }
-        private static List<RegPc> UnknownOnlinePCs { get; set; }
+        private static List<RegPc> OnlinePCs { get; set; } = new List<RegPc>();
+        private static List<RegPc> UnknownOnlinePCs { get; set; } = new List<RegPc>();
 
         /// <summary>
         /// Returneaza Taskurile asignate unui PC specific,

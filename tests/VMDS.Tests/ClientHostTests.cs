@@ -40,19 +40,26 @@ namespace VMDS.Tests
     /// Jobs C1-C6: the client service of this PC (vmhost) against the running main service.
     /// </summary>
     [Collection("hosts")]
-    public class ClientHostTests
+    public class ClientHostTests : IDisposable
     {
         private readonly Hosts hosts;
-        private readonly MainServiceContractClient ms = Hosts.MainService();
+        private readonly MainServiceContractClient ms;
 
         public ClientHostTests(Hosts hosts)
         {
             this.hosts = hosts;
+            ms = hosts.MainService();
+        }
+
+        public void Dispose()
+        {
+            hosts.AbortChannels();
         }
 
         /// <summary>
         /// A VM on the main service with its share folder holding VM.zip (one .vmx of the given
-        /// size), as the GUI's Deployer uploads it.
+        /// size, stored uncompressed so that BITS copies that much), as the GUI's Deployer
+        /// uploads it.
         /// </summary>
         private int AddVm(string name, int size)
         {
@@ -61,6 +68,7 @@ namespace VMDS.Tests
             Directory.CreateDirectory(folder);
             using (var zip = new ZipOutputStream(File.Create(Path.Combine(folder, "VM.zip"))))
             {
+                zip.SetLevel(0);
                 zip.PutNextEntry(new ZipEntry(name + ".vmx"));
                 zip.Write(new byte[size], 0, size);
             }
@@ -78,12 +86,14 @@ namespace VMDS.Tests
             var callback = new Callback();
             IClientServiceContract cs = hosts.ClientService(callback);
             cs.Register();
-            int id = AddVm("C4vm", 1000);
+            // Big enough that the job cannot end before ClientServiceLogic subscribes to it.
+            int id = AddVm("C4vm", 1000 * 1000);
             int pc = ms.GetPCs().Single(p => p.Name == Environment.MachineName).Id;
             ms.AddTasks(new List<Task> { new Task { ClientPCId = pc, VMId = id, CreatedBy = "adm" } });
 
             Hosts.Wait(() => callback.Has("completed " + id), 150);
             Assert.True(callback.Has("added " + id));
+            Assert.True(callback.Has("changed " + id));
             Assert.True(File.Exists(Installed("C4vm")));
             Assert.True(ms.GetAllTasks().Single(t => t.VMId == id).Completed);
             Assert.Contains(cs.GetOfflineVMs(), v => v.Id == id);

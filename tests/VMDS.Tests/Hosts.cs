@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
@@ -25,6 +26,7 @@ namespace VMDS.Tests
         public readonly string Share, Upd, ClientDir, Stubs;
         private readonly string exe;
         private Process main, client;
+        private readonly List<ICommunicationObject> channels = new List<ICommunicationObject>();
 
         public Hosts()
         {
@@ -90,21 +92,43 @@ namespace VMDS.Tests
             return p;
         }
 
-        public static MainServiceContractClient MainService()
+        public MainServiceContractClient MainService()
         {
-            return new MainServiceContractClient(new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue },
-                new EndpointAddress("net.tcp://vmhost.example:1234/vmds"));
+            return Track(new MainServiceContractClient(new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue },
+                new EndpointAddress("net.tcp://vmhost.example:1234/vmds")));
         }
 
         /// <summary>
         /// A duplex channel to the client service at its configured address, with the given
-        /// callback (the GUI connects the same way).
+        /// callback, on a default NetTcpBinding as the GUI connects.
         /// </summary>
         public Services.Contracts.IClientServiceContract ClientService(Services.Contracts.IClientCallBack callback = null)
         {
             var address = new Business.Processes.IniFile(Path.Combine(ClientDir, @"d:\virtual\data\config.ini")).IniReadValue("Connection", "LocalAddress");
-            return new DuplexChannelFactory<Services.Contracts.IClientServiceContract>(new InstanceContext(callback ?? new Callback()),
-                new NetTcpBinding(SecurityMode.None) { MaxReceivedMessageSize = int.MaxValue }, address).CreateChannel();
+            return Track(new DuplexChannelFactory<Services.Contracts.IClientServiceContract>(new InstanceContext(callback ?? new Callback()),
+                new NetTcpBinding(), address).CreateChannel());
+        }
+
+        private T Track<T>(T channel)
+        {
+            lock (channels)
+                channels.Add((ICommunicationObject)channel);
+            return channel;
+        }
+
+        /// <summary>
+        /// Ends every channel handed out so far; each test calls it when it is done. Under Mono an
+        /// open session holds a thread of the service until its receive timeout, and Close of a
+        /// duplex channel hangs, so they are aborted.
+        /// </summary>
+        public void AbortChannels()
+        {
+            lock (channels)
+            {
+                foreach (var channel in channels)
+                    channel.Abort();
+                channels.Clear();
+            }
         }
 
         public static void Wait(Func<bool> done, int seconds)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.ServiceModel;
-using System.Threading;
 using VMDS.Business.Entities;
 using VMDS.Services.ClientService.MainServiceReference;
 using Xunit;
@@ -14,14 +13,20 @@ namespace VMDS.Tests
     /// Jobs M1-M7 of the main service over net.tcp, through the client service's own proxy.
     /// </summary>
     [Collection("hosts")]
-    public class MainServiceTests
+    public class MainServiceTests : IDisposable
     {
         private readonly Hosts hosts;
-        private readonly MainServiceContractClient ms = Hosts.MainService();
+        private MainServiceContractClient ms;
 
         public MainServiceTests(Hosts hosts)
         {
             this.hosts = hosts;
+            ms = hosts.MainService();
+        }
+
+        public void Dispose()
+        {
+            hosts.AbortChannels();
         }
 
         private static string Fault(Action call)
@@ -47,7 +52,7 @@ namespace VMDS.Tests
             Assert.DoesNotContain(ms.GetVMs(), v => v.Id == id);
             Assert.DoesNotContain(ms.GetAllTasks(), t => t.VMId == id);
             Assert.False(Directory.Exists(folder));
-            Assert.Contains("Vm Not Found", Fault(() => Hosts.MainService().DeleteVM(id)));
+            Assert.Contains("Vm Not Found", Fault(() => hosts.MainService().DeleteVM(id)));
         }
 
         [Fact]
@@ -66,10 +71,10 @@ namespace VMDS.Tests
         public void DeleteOsFailsForAnUnknownIdAndForAMissingShareFolder()
         {
             Assert.Contains("Os not found", Fault(() => ms.DeleteOS(-1)));
-            Hosts.MainService().AddOs("M2nofolder");
-            OS os = Hosts.MainService().GetOSs().Single(o => o.Name == "M2nofolder");
-            Assert.Contains("Cannot delete M2nofolder from share", Fault(() => Hosts.MainService().DeleteOS(os.Id)));
-            Assert.Contains(Hosts.MainService().GetOSs(), o => o.Id == os.Id);
+            hosts.MainService().AddOs("M2nofolder");
+            OS os = hosts.MainService().GetOSs().Single(o => o.Name == "M2nofolder");
+            Assert.Contains("Cannot delete M2nofolder from share", Fault(() => hosts.MainService().DeleteOS(os.Id)));
+            Assert.Contains(hosts.MainService().GetOSs(), o => o.Id == os.Id);
         }
 
         [Fact]
@@ -104,16 +109,24 @@ namespace VMDS.Tests
         [Fact]
         public void CheckInRegistersUnknownPcsListsKnownOnesAndDropsSilentOnes()
         {
-            Assert.Empty(ms.GetMyTasks("M5PC"));
-            Assert.Contains("M5PC", ms.GetUnknownPCs());
+            // A restart on a database where every PC is known: only known PCs check in.
+            ms.AddPCs(new List<ClientPC> { new ClientPC { Name = "M5PC" }, new ClientPC { Name = Environment.MachineName } });
+            hosts.Stop(false);
+            hosts.Stop(true);
+            hosts.StartMain();
+            hosts.StartClient();
+            ms = hosts.MainService();
+            Assert.Empty(ms.GetUnknownPCs());
             ClientPC pc = ms.GetPCs().Single(p => p.Name == "M5PC");
             ms.AddTasks(new List<Task> { new Task { ClientPCId = pc.Id, VMId = 9501 }, new Task { ClientPCId = pc.Id, VMId = 9502, Completed = true } });
             Assert.Equal(new[] { 9501 }, ms.GetMyTasks("m5pc").Select(t => t.VMId));
             Assert.Contains(ms.GetOnlinePCs(), p => p.Name == "M5PC");
+            Hosts.Wait(() => !ms.GetOnlinePCs().Any(p => p.Name == "M5PC"), 90);
 
-            Thread.Sleep(TimeSpan.FromSeconds(75));
-            Assert.DoesNotContain("M5PC", ms.GetUnknownPCs());
-            Assert.DoesNotContain(ms.GetOnlinePCs(), p => p.Name == "M5PC");
+            Assert.Empty(ms.GetMyTasks("M5new"));
+            Assert.Contains("M5new", ms.GetUnknownPCs());
+            Assert.Contains(ms.GetPCs(), p => p.Name == "M5new");
+            Hosts.Wait(() => !ms.GetUnknownPCs().Contains("M5new"), 90);
         }
 
         [Fact]
