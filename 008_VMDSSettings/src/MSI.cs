@@ -10,8 +10,6 @@ namespace VMDS.Business.Processes
     /// </summary>
     public static class MSI
     {
-        private const uint ERROR_MORE_DATA = 234;
-
         [DllImport("msi.dll", CharSet = CharSet.Unicode)]
         private static extern uint MsiOpenDatabase(string szDatabasePath, string szPersist, out IntPtr phDatabase);
 
@@ -49,13 +47,7 @@ namespace VMDS.Business.Processes
                     {
                         uint size = 64;
                         var value = new StringBuilder((int)size);
-                        uint rc = MsiRecordGetString(record, 1, value, ref size);
-                        if (rc == ERROR_MORE_DATA)
-                        {
-                            value.Capacity = (int)++size;
-                            rc = MsiRecordGetString(record, 1, value, ref size);
-                        }
-                        Check(rc);
+                        Check(MsiRecordGetString(record, 1, value, ref size));
                         return value.ToString();
                     }
                     finally

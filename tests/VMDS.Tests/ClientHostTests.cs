@@ -140,6 +140,16 @@ namespace VMDS.Tests
         [Fact]
         public void UpdateRunsSetupFromTheUpdateShareWhenItsMsiIsNewer()
         {
+            // Mono checks hosts.Upd\setup.exe as one file name and starts hosts.Upd/setup.exe.
+            File.WriteAllText(hosts.Upd + @"\setup.exe", "");
+            string setup = Path.Combine(hosts.Upd, "setup.exe");
+            File.WriteAllText(setup, "#!/bin/sh\necho \"$@\" > \"" + hosts.Dir + "/updated\"\n");
+            Process.Start("chmod", "+x \"" + setup + "\"").WaitForExit();
+            IClientServiceContract cs = hosts.ClientService();
+            Msi("1.1.0");
+            // No VMDS installed: nothing to update.
+            Assert.False(cs.CheckUpdate());
+
             const string key = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\VMDS.HostTests";
             using (var entry = Registry.LocalMachine.CreateSubKey(key))
             {
@@ -148,13 +158,6 @@ namespace VMDS.Tests
             }
             try
             {
-                // Mono checks hosts.Upd\setup.exe as one file name and starts hosts.Upd/setup.exe.
-                File.WriteAllText(hosts.Upd + @"\setup.exe", "");
-                string setup = Path.Combine(hosts.Upd, "setup.exe");
-                File.WriteAllText(setup, "#!/bin/sh\necho \"$@\" > \"" + hosts.Dir + "/updated\"\n");
-                Process.Start("chmod", "+x \"" + setup + "\"").WaitForExit();
-                IClientServiceContract cs = hosts.ClientService();
-
                 Msi("1.0.0");
                 Assert.False(cs.CheckUpdate());
                 Msi("1.1.0");

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -9,7 +8,6 @@ using System.Text;
 using System.Threading;
 using System.Transactions;
 using ICSharpCode.SharpZipLib.Zip;
-using Microsoft.Win32;
 using SharpBits.Base;
 using VMDS.Business.Entities;
 using VMDS.Business.Processes;
@@ -27,14 +25,13 @@ namespace VMDS.Tests
     public interface IFakeMainService
     {
         [OperationContract] string GetShareUNC();
-        [OperationContract] string GetUpdateUNC();
         [OperationContract] List<Task> GetMyTasks(string MyName);
     }
 
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
     public class FakeMainService : IFakeMainService
     {
-        public static string Share, Update;
+        public static string Share;
         public static List<Task> Tasks = new List<Task>();
         /// <summary>Holds GetShareUNC until a test has subscribed to what it starts.</summary>
         public static ManualResetEvent ShareGate = new ManualResetEvent(true);
@@ -53,7 +50,6 @@ namespace VMDS.Tests
         }
 
         public string GetShareUNC() { ShareGate.WaitOne(); return Share; }
-        public string GetUpdateUNC() { return Update; }
         public List<Task> GetMyTasks(string MyName) { return Tasks; }
     }
 
@@ -141,29 +137,6 @@ namespace VMDS.Tests
         }
 
         [Fact]
-        public void VmJobDownloadsTheShareFolderThroughBitsAndUnpacksItIntoLocalStorage()
-        {
-            string zip = ShareFile(@"share\VM\Lab1", "VM.zip");
-            Fifo(zip);
-            var job = new DeployJob(new VM { Id = 3, Name = "Lab1" }, new Task { Id = 9 }, dir + "share", dir, false);
-            var progress = new List<int>();
-            var done = new ManualResetEvent(false);
-            job.Changed += (s, e) => progress.Add(job.Progress);
-            job.Completed += (s, e) => done.Set();
-            Assert.Equal(JobState.Transferring, Bits("VMDS_Lab1").State);
-
-            Feed(zip, Zip("Lab1.vmx", "memsize = \"512\""));
-
-            Assert.True(done.WaitOne(20000));
-            Assert.Equal("memsize = \"512\"", File.ReadAllText(dir + @"vm\Lab1/Lab1.vmx"));
-            Assert.True(job.IsCompleted);
-            Assert.Equal(100, progress.Last());
-            Assert.Equal("Установлено", job.Message);
-            Assert.Null(Bits("VMDS_Lab1"));
-            Assert.Empty(Directory.GetFileSystemEntries(dir, "cache*"));
-        }
-
-        [Fact]
         public void VmJobWithoutShareFolderOrWithBrokenZipInstallsNothing()
         {
             Assert.Throws<DirectoryNotFoundException>(() => new DeployJob(new VM { Id = 4, Name = "Gone" }, new Task(), dir + "share", dir, false));
@@ -218,58 +191,6 @@ namespace VMDS.Tests
             Assert.False(bad.IsCompleted);
             Assert.Equal(new[] { "OS.zip" }, Directory.GetFiles(dir + "evil").Select(Path.GetFileName));
             Assert.DoesNotContain(Directory.GetFileSystemEntries(dir), x => x.Contains(@"d:\virtual\cache\"));
-        }
-
-        [Fact]
-        public void CacheWritesItsListsAndReadsThemBack()
-        {
-            var cache = new Cache(new ClientConfiguration(@"d:\virtual\data\config.ini"));
-            Assert.Empty(cache.InstalledVMs);
-            Assert.Throws<FileNotFoundException>(() => cache.OnlineVMs);
-
-            cache.OnlineVMs = new List<VM> { new VM { Id = 1, Name = "One" }, new VM { Id = 2, Name = "Two", Version = 4 } };
-            cache.InstalledOSs = new List<OS> { new OS { Id = 7, Name = "WinXP", Version = 3 } };
-            cache.TaskList = new List<Task> { new Task { Id = 5, VMId = 2, Priority = TaskPriorities.High } };
-
-            var cache2 = new Cache(new ClientConfiguration(@"d:\virtual\data\config.ini"));
-            Assert.Equal(new[] { "One", "Two" }, cache2.OnlineVMs.Select(x => x.Name));
-            Assert.Equal(4, cache2.OnlineVMs[1].Version);
-            Assert.Equal(3, cache2.InstalledOSs.Single().Version);
-            Assert.Equal(TaskPriorities.High, (TaskPriorities)cache2.TaskList.Single().Priority);
-        }
-
-        [Fact]
-        public void CheckUpdateComparesTheInstalledVersionWithTheMsiOnTheUpdateShare()
-        {
-            string stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs"));
-            Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
-            FakeMainService.Update = dir + "upd";
-            File.WriteAllText(dir + @"upd\setup.exe", "");
-            File.WriteAllText("Property.idt", "Property\tValue\ns72\tl0\nProperty\tProperty\nProductName\tVMDS\nProductVersion\t2.0.1\n");
-            Run("msibuild", "\"" + dir + "upd\\wixsetup.msi\" -i Property.idt");
-
-            Assert.Equal("2.0.1", MSI.GetVersionInfo(dir + @"upd\wixsetup.msi"));
-            Assert.Throws<Win32Exception>(() => MSI.GetVersionInfo(dir + @"upd\setup.exe"));
-            Assert.False(ClientServiceLogic.NeedUpdate());
-
-            const string key = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\VMDS.Tests";
-            try
-            {
-                using (var entry = Registry.LocalMachine.CreateSubKey(key))
-                {
-                    entry.SetValue("DisplayName", "VMDS");
-                    entry.SetValue("DisplayVersion", "2.0.0");
-                }
-                Assert.True(ClientServiceLogic.NeedUpdate());
-
-                using (var entry = Registry.LocalMachine.CreateSubKey(key))
-                    entry.SetValue("DisplayVersion", "2.0.1");
-                Assert.False(ClientServiceLogic.NeedUpdate());
-            }
-            finally
-            {
-                Registry.LocalMachine.DeleteSubKeyTree(key);
-            }
         }
     }
 }

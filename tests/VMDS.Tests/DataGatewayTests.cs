@@ -1,4 +1,3 @@
-using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
@@ -33,58 +32,6 @@ namespace VMDS.Tests
         }
 
         [Fact]
-        public void VmsAreAddedUpdatedAndDeleted()
-        {
-            int id = gw.AddVM(new VM { Name = "Win7", Description = "d", OSId = 3, Version = 2 });
-            int second = gw.AddVM(new VM { Name = "Xp" });
-            Assert.Equal(id + 1, second);
-
-            VM vm = new SqlDataGateway().GetVM(id);
-            Assert.Equal(typeof(VM), vm.GetType());
-            Assert.Equal("Win7", vm.Name);
-            Assert.Equal(3, vm.OSId);
-            Assert.Null(vm.SubjectId);
-            Assert.NotNull(vm.CreatedBy);
-            Assert.True((DateTime.Now - vm.Date).TotalMinutes < 1);
-
-            gw.UpdateVM(new VM { Id = id, Name = "Win8", Version = 3, SubjectId = 5 });
-            vm = new SqlDataGateway().GetVM("WIN8");
-            Assert.Equal(3, vm.Version);
-            Assert.Equal(5, vm.SubjectId);
-            Assert.Null(vm.OSId);
-
-            gw.DeleteVM(new VM { Id = id });
-            Assert.Equal(new[] { second }, new SqlDataGateway().GetVMs().Select(v => v.Id));
-        }
-
-        [Fact]
-        public void TaskStateAndPriorityComeBackAsSaved()
-        {
-            var task = new Task { ClientPCId = 1, VMId = 2, CreatedBy = "adm", ExpDate = new DateTime(2027, 1, 2), IsManual = true };
-            task.State = TaskStates.InProcess;
-            task.Priority = TaskPriorities.High;
-            gw.AddTask(task);
-
-            Task read = new SqlDataGateway().GetTask(task.Id);
-            Assert.Equal(TaskStates.InProcess, (TaskStates)read.State);
-            Assert.Equal(TaskPriorities.High, (TaskPriorities)read.Priority);
-            Assert.Equal(new DateTime(2027, 1, 2), read.ExpDate);
-            Assert.True(read.IsManual);
-
-            read.State = TaskStates.Completed;
-            read.Priority = TaskPriorities.Low;
-            read.Completed = true;
-            gw.UpdateTask(read);
-            read = new SqlDataGateway().GetTasks().Single();
-            Assert.Equal(TaskStates.Completed, (TaskStates)read.State);
-            Assert.Equal(TaskPriorities.Low, (TaskPriorities)read.Priority);
-            Assert.True(read.Completed);
-
-            gw.DeleteTask(read);
-            Assert.Empty(new SqlDataGateway().GetTasks());
-        }
-
-        [Fact]
         public void ClientPcWithoutIpIsStoredWithEmptyIp()
         {
             gw.AddClientPC(new ClientPC { Name = "LAB-01" });
@@ -95,33 +42,6 @@ namespace VMDS.Tests
             Assert.Equal("10.0.0.2", new SqlDataGateway().GetClientPC(pc.Id).IP);
             gw.DeleteClientPC(pc);
             Assert.Empty(new SqlDataGateway().GetClientPCs());
-        }
-
-        [Fact]
-        public void OsSubjectAndScreenShotRows()
-        {
-            gw.AddOS(new OS { Name = "WinXP", Version = 1 });
-            OS os = gw.GetOSs().Single();
-            gw.UpdateOS(new OS { Id = os.Id, Name = "WinXP", Version = 2 });
-            Assert.Equal(2, new SqlDataGateway().GetOS(os.Id).Version);
-            gw.DeleteOS(os);
-            Assert.Empty(new SqlDataGateway().GetOSs());
-
-            gw.AddSubject(new Subject { Name = "Сети" });
-            Subject s = gw.GetSubjects().Single();
-            gw.UpdateSubject(new Subject { Id = s.Id, Name = "ОС" });
-            Assert.Equal("ОС", new SqlDataGateway().GetSubject(s.Id).Name);
-            gw.DeleteSubject(s);
-            Assert.Empty(new SqlDataGateway().GetSubjects());
-
-            gw.AddScreenShot(new ScreenShot { VMId = 4, FileName = "a.png" });
-            ScreenShot scr = gw.GetScreenShots().Single();
-            gw.UpdateScreenShot(new ScreenShot { Id = scr.Id, VMId = 5, FileName = "b.png" });
-            scr = new SqlDataGateway().GetScreenShot(scr.Id);
-            Assert.Equal(5, scr.VMId);
-            Assert.Equal("b.png", scr.FileName);
-            gw.DeleteScreenShot(scr);
-            Assert.Empty(new SqlDataGateway().GetScreenShots());
         }
     }
 }

@@ -80,13 +80,14 @@ namespace VMDS.Tests
         [Fact]
         public void TasksKeepStateAndPriorityAndAreCompletedAndDeleted()
         {
-            var task = new Task { ClientPCId = 9300, VMId = 9301, CreatedBy = "adm" };
+            var task = new Task { ClientPCId = 9300, VMId = 9301, CreatedBy = "adm", ExpDate = new DateTime(2027, 1, 2) };
             task.State = TaskStates.InProcess;
             task.Priority = TaskPriorities.High;
             ms.AddTasks(new List<Task> { task });
             Task read = ms.GetAllTasks().Single(t => t.VMId == 9301);
             Assert.Equal(TaskStates.InProcess, (TaskStates)read.State);
             Assert.Equal(TaskPriorities.High, (TaskPriorities)read.Priority);
+            Assert.Equal(new DateTime(2027, 1, 2), read.ExpDate);
 
             ms.CompleteTask(read.Id);
             Assert.True(ms.GetAllTasks().Single(t => t.Id == read.Id).Completed);

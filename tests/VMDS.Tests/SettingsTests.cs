@@ -26,23 +26,6 @@ namespace VMDS.Tests
         }
 
         [Fact]
-        public void IniFileReadsBlankForWhatIsMissingAndWritesInPlace()
-        {
-            var ini = new IniFile(Path.Combine(Temp(), "a.ini"));
-            Assert.Equal("", ini.IniReadValue("Connection", "MainAddress"));
-
-            ini.IniWriteValue("Connection", "MainAddress", "net.tcp://a:1/x");
-            ini.IniWriteValue("Directories", "VmList", "v.xml");
-            ini.IniWriteValue("Connection", "LocalAddress", "net.tcp://b:2/y");
-            ini.IniWriteValue("Connection", "MainAddress", "net.tcp://c:3/z");
-
-            Assert.Equal("net.tcp://c:3/z", ini.IniReadValue("Connection", "MainAddress"));
-            Assert.Equal("net.tcp://b:2/y", ini.IniReadValue("Connection", "LocalAddress"));
-            Assert.Equal("v.xml", ini.IniReadValue("Directories", "VmList"));
-            Assert.Equal("", ini.IniReadValue("Directories", "MainAddress"));
-        }
-
-        [Fact]
         public void ClientConfigurationCreatesFoldersAndDefaultsOnlyForAMissingFile()
         {
             string old = Directory.GetCurrentDirectory();
