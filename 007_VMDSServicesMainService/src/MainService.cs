@@ -24,6 +24,7 @@ namespace VMDS.Services.MainService
         private static SqlDataGateway _GW = null;
         //Online pcs
         private static System.Timers.Timer timer;
+        private static readonly object _lock = new object();
         #endregion
 
         #region Properties
@@ -93,37 +94,40 @@ namespace VMDS.Services.MainService
         {
             try
             {
-                ClientPC pc = GetPcByName(MyName);
-                if (timer == null)
+                lock (_lock)
                 {
-                    timer = new System.Timers.Timer();
-                    timer.Interval = 10000;//10 seconds
-                    timer.Elapsed += timer_Elapsed;
-                    timer.Enabled = true;
-                }
-                if (pc == null)
-                {
-                    if (UnknownOnlinePCs == null) UnknownOnlinePCs = new List<RegPc>();
-                    if (!UnknownOnlinePCs.Any(x => x.PC.Name == MyName))
+                    ClientPC pc = GetPcByName(MyName);
+                    if (timer == null)
                     {
-                        UnknownOnlinePCs.Add(new RegPc { LastConnect = DateTime.Now, PC = new ClientPC { Name = MyName } });
+                        timer = new System.Timers.Timer();
+                        timer.Interval = 10000;//10 seconds
+                        timer.Elapsed += timer_Elapsed;
+                        timer.Enabled = true;
                     }
-                    AddPCs(new List<ClientPC>() { new ClientPC() { Name = MyName } });
-                    return new List<Task>();
-                }
-                else
-                {
-                    if (OnlinePCs == null) OnlinePCs = new List<RegPc>();
-                    RegPc known = OnlinePCs.FirstOrDefault(x => x.PC.Id == pc.Id);
-                    if (known == null)
+                    if (pc == null)
                     {
-                        OnlinePCs.Add(new RegPc { LastConnect = DateTime.Now, PC = pc });
+                        if (UnknownOnlinePCs == null) UnknownOnlinePCs = new List<RegPc>();
+                        if (!UnknownOnlinePCs.Any(x => x.PC.Name == MyName))
+                        {
+                            UnknownOnlinePCs.Add(new RegPc { LastConnect = DateTime.Now, PC = new ClientPC { Name = MyName } });
+                        }
+                        AddPCs(new List<ClientPC>() { new ClientPC() { Name = MyName } });
+                        return new List<Task>();
                     }
                     else
                     {
-                        known.LastConnect = DateTime.Now;
+                        if (OnlinePCs == null) OnlinePCs = new List<RegPc>();
+                        RegPc known = OnlinePCs.FirstOrDefault(x => x.PC.Id == pc.Id);
+                        if (known == null)
+                        {
+                            OnlinePCs.Add(new RegPc { LastConnect = DateTime.Now, PC = pc });
+                        }
+                        else
+                        {
+                            known.LastConnect = DateTime.Now;
+                        }
+                        return GetAllTasks().Where(x => x.ClientPCId == pc.Id && !x.Completed).ToList();
                     }
-                    return GetAllTasks().Where(x => x.ClientPCId == pc.Id && !x.Completed).ToList();
                 }
             }
             catch (Exception e)
@@ -137,25 +141,28 @@ namespace VMDS.Services.MainService
         {
             try
             {
-                if (UnknownOnlinePCs == null)
+                lock (_lock)
                 {
-                    return;
-                }
-                if (OnlinePCs == null)
-                {
-                    return;
-                }
-                var unreachables = new List<RegPc>(UnknownOnlinePCs);
-                foreach (var regPc in unreachables.Select(regPc => new { regPc, timeout = DateTime.Now - regPc.LastConnect }).Where(@t => @t.timeout.TotalMinutes > 1)
-                    .Select(@t => UnknownOnlinePCs.SingleOrDefault(x => x.PC.Name == @t.regPc.PC.Name)).Where(todelete => todelete != null))
-                {
-                    UnknownOnlinePCs.Remove(regPc);
-                }
-                unreachables = new List<RegPc>(OnlinePCs);
-                foreach (var regPc in unreachables.Select(regPc => new { regPc, timeout = DateTime.Now - regPc.LastConnect }).Where(@t => @t.timeout.TotalSeconds > 59)
-                    .Select(@t => OnlinePCs.SingleOrDefault(x => x.PC.Name == @t.regPc.PC.Name)).Where(todelete => todelete != null))
-                {
-                    OnlinePCs.Remove(regPc);
+                    if (UnknownOnlinePCs == null)
+                    {
+                        return;
+                    }
+                    if (OnlinePCs == null)
+                    {
+                        return;
+                    }
+                    var unreachables = new List<RegPc>(UnknownOnlinePCs);
+                    foreach (var regPc in unreachables.Select(regPc => new { regPc, timeout = DateTime.Now - regPc.LastConnect }).Where(@t => @t.timeout.TotalMinutes > 1)
+                        .Select(@t => UnknownOnlinePCs.SingleOrDefault(x => x.PC.Name == @t.regPc.PC.Name)).Where(todelete => todelete != null))
+                    {
+                        UnknownOnlinePCs.Remove(regPc);
+                    }
+                    unreachables = new List<RegPc>(OnlinePCs);
+                    foreach (var regPc in unreachables.Select(regPc => new { regPc, timeout = DateTime.Now - regPc.LastConnect }).Where(@t => @t.timeout.TotalSeconds > 59)
+                        .Select(@t => OnlinePCs.SingleOrDefault(x => x.PC.Name == @t.regPc.PC.Name)).Where(todelete => todelete != null))
+                    {
+                        OnlinePCs.Remove(regPc);
+                    }
                 }
             }
             catch (Exception exception)
@@ -253,7 +260,9 @@ namespace VMDS.Services.MainService
 
                 try
                 {
-                    (new System.IO.DirectoryInfo(Share + @"\OS\" + os.Name)).Delete(true);
+                    string ospath = SharePath("OS", os.Name);
+                    if (System.IO.Directory.Exists(ospath))
+                        (new System.IO.DirectoryInfo(ospath)).Delete(true);
                 }
                 catch (Exception)
                 {
@@ -346,7 +355,7 @@ namespace VMDS.Services.MainService
 
                 try
                 {
-                    string vmpath = Share + @"\VM\" + vm.Name;
+                    string vmpath = SharePath("VM", vm.Name);
                     if (System.IO.Directory.Exists(vmpath))
                         (new System.IO.DirectoryInfo(vmpath)).Delete(true);
                 }
@@ -437,7 +446,8 @@ namespace VMDS.Services.MainService
         {
             try
             {
-                return OnlinePCs.Select(pc => pc.PC).ToList();
+                lock (_lock)
+                    return OnlinePCs.Select(pc => pc.PC).ToList();
             }
             catch (Exception e)
             {
@@ -452,7 +462,8 @@ namespace VMDS.Services.MainService
         {
             try
             {
-                return UnknownOnlinePCs.Select(pc => pc.PC.Name).ToList();
+                lock (_lock)
+                    return UnknownOnlinePCs.Select(pc => pc.PC.Name).ToList();
             }
             catch (Exception e)
             {
@@ -461,6 +472,19 @@ namespace VMDS.Services.MainService
             }
         }
         #endregion
+
+        /// <summary>
+        /// Returneaza calea folderului "name" din folderul "folder" al share-ului,
+        /// daca nu iese din acesta
+        /// </summary>
+        private string SharePath(string folder, string name)
+        {
+            string root = System.IO.Path.GetFullPath(Share + @"\" + folder + @"\");
+            string path = System.IO.Path.GetFullPath(root + name);
+            if (!path.StartsWith(root, StringComparison.Ordinal) || path.Length == root.Length)
+                throw new Exception(name + " is outside " + root);
+            return path;
+        }
 
         /// <summary>
         /// Returneaza pc-ul care are numele "name"

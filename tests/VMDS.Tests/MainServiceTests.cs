@@ -68,13 +68,13 @@ namespace VMDS.Tests
         }
 
         [Fact]
-        public void DeleteOsFailsForAnUnknownIdAndForAMissingShareFolder()
+        public void DeleteOsFailsForAnUnknownIdButNotForAMissingShareFolder()
         {
             Assert.Contains("Os not found", Fault(() => ms.DeleteOS(-1)));
             hosts.MainService().AddOs("M2nofolder");
             OS os = hosts.MainService().GetOSs().Single(o => o.Name == "M2nofolder");
-            Assert.Contains("Cannot delete M2nofolder from share", Fault(() => hosts.MainService().DeleteOS(os.Id)));
-            Assert.Contains(hosts.MainService().GetOSs(), o => o.Id == os.Id);
+            hosts.MainService().DeleteOS(os.Id);
+            Assert.DoesNotContain(hosts.MainService().GetOSs(), o => o.Id == os.Id);
         }
 
         [Fact]
@@ -128,6 +128,17 @@ namespace VMDS.Tests
             Assert.Contains("M5new", ms.GetUnknownPCs());
             Assert.Contains(ms.GetPCs(), p => p.Name == "M5new");
             Hosts.Wait(() => !ms.GetUnknownPCs().Contains("M5new"), 90);
+
+            // A new PC polling on several channels at once is registered once.
+            var polls = Enumerable.Range(0, 8).Select(i => hosts.MainService()).ToList();
+            polls.ForEach(c => c.GetShareUNC());
+            var go = new System.Threading.ManualResetEvent(false);
+            var threads = polls.Select(c => new System.Threading.Thread(() => { go.WaitOne(); c.GetMyTasks("M5par"); })).ToList();
+            threads.ForEach(t => t.Start());
+            go.Set();
+            threads.ForEach(t => t.Join());
+            Assert.Single(ms.GetPCs(), p => p.Name == "M5par");
+            Assert.Equal(new[] { "M5par" }, ms.GetUnknownPCs());
         }
 
         [Fact]
