@@ -15,24 +15,26 @@ namespace VMDS.GUIClient.Helper
             List<string> computerNames = new List<string>();
 
             //create your domain DirectoryEntry
-            DirectoryEntry root = new DirectoryEntry();
-
+            using (DirectoryEntry root = new DirectoryEntry())
             //create a DirectorySearcher object
-            DirectorySearcher search = new DirectorySearcher(root);
-
-            //set the filter to search for only computers
-            string name = "computer";
-            string query = "(objectCategory=" + name + ")";
-            search.Filter = query;
-
-            //iterate the search results
-            foreach (SearchResult item in search.FindAll())
+            using (DirectorySearcher search = new DirectorySearcher(root))
             {
-                string entryPath = item.GetDirectoryEntry().Name;
-                // Name is the relative name, e.g. "CN=PC01", so dropping the first three
-                // characters leaves "PC01".
-                entryPath = entryPath.Remove(0, 3);
-                computerNames.Add(entryPath);
+                //set the filter to search for only computers
+                string name = "computer";
+                string query = "(objectCategory=" + name + ")";
+                search.Filter = query;
+
+                //iterate the search results
+                using (SearchResultCollection results = search.FindAll())
+                foreach (SearchResult item in results)
+                using (DirectoryEntry entry = item.GetDirectoryEntry())
+                {
+                    string entryPath = entry.Name;
+                    // Name is the relative name, e.g. "CN=PC01", so dropping the first three
+                    // characters leaves "PC01".
+                    entryPath = entryPath.Remove(0, 3);
+                    computerNames.Add(entryPath);
+                }
             }
 
             var cn = computerNames.ToArray();

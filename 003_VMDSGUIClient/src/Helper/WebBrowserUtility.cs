@@ -67,7 +67,8 @@ namespace VMDS.GUIClient.Helper
                 {
                     if (ex is NullReferenceException)
                     {
-                        wb = new WebBrowser();
+                        // No source: the browser is cleared rather than left on the previous page.
+                        wb.Source = new Uri("about:blank");
                     }
                     else if (ex is DirectoryNotFoundException)
                     {

@@ -95,15 +95,15 @@ namespace VMDS.GUIClient.Model
         /// </summary>
         private static bool CheckShare(string unc,string targetName)
         {
-            // A blank share path returns false. The machine folder is created only when the share
-            // directory exists.
+            // A blank share path, or one whose directory does not exist, returns false. Otherwise
+            // the machine folder is created.
             if (!string.IsNullOrWhiteSpace(unc))
             {
                 if (Directory.Exists(unc))
                 {
                     Directory.CreateDirectory(unc + "\\" + targetName);
+                    return true;
                 }
-                return true;
             }
             return false;
         }
@@ -129,7 +129,9 @@ namespace VMDS.GUIClient.Model
             if (!CheckShare(unc,this.TargetName))
             {
                 OperMessage = MsgStorageError; 
-                return;
+                // Thrown like the archiving failure below, so the caller does not go on as if the
+                // upload succeeded.
+                throw new DirectoryNotFoundException(MsgStorageError);
             }
             string share_path = "";
             string zip_path = LocalPath;
@@ -144,6 +146,9 @@ namespace VMDS.GUIClient.Model
                 zip_path = CacheDirectory + "\\" + Guid.NewGuid() + ".zip";
                 events.Progress += events_Progress;
                 events.ProcessFile += events_ProcessFile;
+                // A file that cannot be read fails the archiving; without this FastZip stops quietly
+                // and leaves an archive that lacks the rest of the files.
+                events.FileFailure += (o, f) => { throw f.Exception; };
                 // Progress is reported at most every half second to limit UI updates.
                 events.ProgressInterval = TimeSpan.FromMilliseconds(500);
                 FastZip fz = new FastZip(events);
@@ -182,10 +187,14 @@ namespace VMDS.GUIClient.Model
             catch (Exception ex)
             {
 
-                // A copy failure only sets the message; Start returns normally and any temporary
-                // archive stays in the cache.
+                // A copy failure sets the message, removes a temporary archive made here and
+                // rethrows, so the caller sees the copy failure.
                 OperMessage = MsgCopyError;
-                return;
+                if (req)
+                {
+                    File.Delete(zip_path);
+                }
+                throw;
             }
             // Only an archive created here is deleted; a supplied .zip file is left in place.
             if (req)

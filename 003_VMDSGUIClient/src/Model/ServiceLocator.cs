@@ -26,14 +26,15 @@ namespace VMDS.GUIClient.Model
             get
             {
 
-                // Created lazily and replaced once faulted, because a faulted WCF channel cannot
-                // be reused.
+                // Created lazily and, once faulted, aborted and replaced, because a faulted WCF
+                // channel cannot be reused.
                 if (MS == null)
                 {
                     MS = new MainServiceContractClient();
                 }
                 if (MS.State == CommunicationState.Faulted)
                 {
+                    MS.Abort();
                     MS = new MainServiceContractClient();
                 }
                 return MS;

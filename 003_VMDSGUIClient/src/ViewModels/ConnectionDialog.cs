@@ -42,6 +42,8 @@ namespace VMDS.GUIClient.ViewModels
         /// </summary>
         void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // After Cancel neither the rights check nor the data load runs.
+            if (_worker.CancellationPending) return;
             if (_connectResult)
             {
                 Progress = 40;
@@ -114,7 +116,8 @@ namespace VMDS.GUIClient.ViewModels
 
         protected override void CancelClickAction()
         {
-            // Cancel behaves exactly like OK.
+            // Cancel stops the rest of the connection, then behaves like OK.
+            _worker.CancelAsync();
             OkClickAction();
         }
     }

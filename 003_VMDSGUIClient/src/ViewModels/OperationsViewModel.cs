@@ -29,17 +29,17 @@ namespace VMDS.GUIClient.ViewModels
             if(client == null)
                 InitClient();
 
-            // A faulted WCF channel cannot be reused, so a new client is created and registered
-            // before deploying.
+            // A faulted WCF channel cannot be reused, so it is aborted, and a new client is
+            // created and registered before deploying.
             if (client.State == CommunicationState.Faulted)
             {
+                client.Abort();
                 InitClient();
             }
 
-            client.Deploy(vm.Id);
-
             // Placeholder shown until the server reports the task. It has no Id yet, and
-            // listener_OnAdded replaces it by matching the VM id.
+            // listener_OnAdded replaces it by matching the VM id. It is added before Deploy,
+            // because the server may report the task before Deploy returns.
             Operation op = new Operation()
                            {
                                            VmOrOsID = vm.Id,
@@ -47,6 +47,8 @@ namespace VMDS.GUIClient.ViewModels
                                            Name = vm.Name
                            };
             Operations.Add(op);
+
+            client.Deploy(vm.Id);
         }
 
         public ObservableCollection<Operation> Operations
@@ -85,8 +87,8 @@ namespace VMDS.GUIClient.ViewModels
             try
             {
                 InitClient();
-                // Operations that were already running get no name or VM id here, so IsBusy does
-                // not see them.
+                // Operations that were already running keep their name and VM id, so IsBusy sees
+                // them.
                 var ops = client.GetCurrentOperations();
                 foreach (var operation in ops)
                 {
@@ -94,7 +96,9 @@ namespace VMDS.GUIClient.ViewModels
                              {
                                  CurrentOperation = operation.CurrentOperation,
                                  Id = operation.ID,
-                                 Progress = operation.CurrentProgress
+                                 Progress = operation.CurrentProgress,
+                                 Name = operation.VmName,
+                                 VmOrOsID = operation.VmID
                              };
                     Operations.Add(op);
                 }
@@ -121,7 +125,8 @@ namespace VMDS.GUIClient.ViewModels
         private void listener_OnChanged(object sender, TaskEventArgs e)
         {
             var op = Operations.SingleOrDefault(x => x.Id == e.TaskInfo.ID);
-            
+            // Tasks with no matching entry are ignored.
+            if (op == null) return;
             var task = e.TaskInfo;
             op.CurrentOperation = task.CurrentOperation;
             op.Id = task.ID;

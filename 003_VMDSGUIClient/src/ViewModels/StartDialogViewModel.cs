@@ -143,19 +143,20 @@ namespace VMDS.GUIClient.ViewModels
         /// </summary>
         private int GetCores()
         {
-            var mbs = new ManagementObjectSearcher("Select * from Win32_Processor");
-
-            var mbsList = mbs.Get();
-            int cores = 0;
-            foreach (ManagementBaseObject mo in mbsList)
-                cores += int.Parse(mo["NumberOfCores"].ToString());
-            return cores;
+            using (var mbs = new ManagementObjectSearcher("Select * from Win32_Processor"))
+            using (var mbsList = mbs.Get())
+            {
+                int cores = 0;
+                foreach (ManagementBaseObject mo in mbsList)
+                    cores += int.Parse(mo["NumberOfCores"].ToString());
+                return cores;
+            }
         }
 
         private bool CanMax()
         {
-            // Thresholds are in megabytes. Maximum needs at least 768 MB free, the smallest size
-            // ProcessVmxFile writes for it.
+            // Thresholds are in megabytes. Maximum needs at least 768 MB free, so that
+            // ProcessVmxFile can give it 768 or 1024.
             return FreeRam() > 767;
         }
 
@@ -176,6 +177,7 @@ namespace VMDS.GUIClient.ViewModels
                              CounterName = "Available Bytes"
                          };
             var ram2 = (int)(ram.NextValue() / 1024f / 1024f);
+            ram.Dispose();
 
             return ram2;
         }
@@ -218,11 +220,12 @@ namespace VMDS.GUIClient.ViewModels
                     }
 
                     // Free memory is read again here, not at selection time. Above 1023 this
-                    // writes 1024, and from 768 to 1023 it writes 768. Below 768 newMem stays
-                    // empty and the line becomes memsize = "".
+                    // writes 1024, and from 768 to 1023 it writes 768. Below 768 it writes free
+                    // memory rounded down to a multiple of 4, as Medium does below 512.
                     if (CurrentMemory == MemoryAllocationOption.Maximum)
                     {
                         int mem = FreeRam();
+                        newMem = (mem - mem % 4).ToString();
 
                         if (mem > 767)
                         {

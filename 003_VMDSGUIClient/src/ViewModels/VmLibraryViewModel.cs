@@ -205,8 +205,10 @@ namespace VMDS.GUIClient.ViewModels
 		BitmapImage FileToBitmap(string file)
 		{
 			// The file is read fully into memory before decoding, so the image keeps no handle on
-			// the file.
-			var ms = new MemoryStream(FileToByteArray(file));
+			// the file. A file that cannot be read gives no image.
+			var bytes = FileToByteArray(file);
+			if (bytes == null) return null;
+			var ms = new MemoryStream(bytes);
 			var b = new BitmapImage();
 			b.BeginInit();
 			b.StreamSource = ms;
@@ -383,6 +385,8 @@ namespace VMDS.GUIClient.ViewModels
 		 void SetupCurrentVm()
 		 {
 			 OperationsViewModel.Instance.Setup(CurrentVM.Vm);
+			 // Subscribed once, however many setups are started.
+			 OperationsViewModel.Instance.Operations.CollectionChanged -= Operations_CollectionChanged;
 			 OperationsViewModel.Instance.Operations.CollectionChanged += Operations_CollectionChanged;
 			 Reflesh();
 		 }

@@ -349,6 +349,8 @@ namespace VMDS.GUIClient.ViewModels.Management.Clients
         void loader_DoWork(object sender, DoWorkEventArgs e)
         {
             CanRefesh = false;
+            // A reload replaces the timer of the previous load.
+            if (timer != null) timer.Dispose();
             timer = new Timer();
             timer.Elapsed +=timer_Elapsed;
             // 20000 ms = 20 s. The timer is enabled before the first load, so the first tick comes

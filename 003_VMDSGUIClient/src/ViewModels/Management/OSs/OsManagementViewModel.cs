@@ -98,12 +98,12 @@ private BackgroundWorker _worker;
         Thread t;
         void cancel()
         {
-            // t is set only while DoWork runs and is cleared on completion, so the abort happens
-            // only during an upload.
+            // t is set only while DoWork runs and is cleared on completion, so the cancel happens
+            // only during an upload. The running archive or copy still ends, and DoWork then skips
+            // the registration.
             if (t!=null)
             {
-                t.Abort();
-                _worker = null;    
+                _worker.CancelAsync();
             }
             OperMessage = "Отмена...";
             ReInitDialog();
@@ -162,7 +162,7 @@ bool CanAdd()
         {
 // A new worker is built for every upload. Only CanAdd's IsBusy check keeps a second one from
 // starting.
-_worker = new BackgroundWorker();
+_worker = new BackgroundWorker { WorkerSupportsCancellation = true };
             
             _worker.DoWork += _worker_DoWork;
             _worker.RunWorkerCompleted += _worker_RunWorkerCompleted;
@@ -174,11 +174,16 @@ _worker = new BackgroundWorker();
         void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             t = null;
+            // A failed upload or registration leaves the dialog open and is reported.
+            if (e.Error != null)
+            {
+                ShowMessageBox("Ошибка добавления ОС: " + e.Error.Message);
+            }
         }
 
         void _worker_DoWork(object sender, DoWorkEventArgs e)
         {
-            // Recorded so that cancel can abort this thread.
+            // Recorded so that cancel knows an upload is running.
             t = Thread.CurrentThread;
             // Re-queries CanAdd, which now sees the worker busy and disables the add button.
             OnPropertyChanged(()=>AddOs);
@@ -186,6 +191,8 @@ _worker = new BackgroundWorker();
                                {SubDirectory = "OS", TargetName = NewOsName, LocalPath = NewOsPath, CacheDirectory = Environment.GetEnvironmentVariable("VMDSACTUALSOURCE") + "\\cache"};
             deployer.PropertyChanged += d_PropertyChanged;
             deployer.Start();
+            // A cancelled upload is not registered.
+            if (_worker.CancellationPending) return;
             OperMessage = "Регистрация";
             // Registration with the server comes only after deployer.Start returns.
             ServiceLocator.MainService.AddOs(NewOsName);

@@ -125,14 +125,15 @@ namespace VMDS.GUIClient.ViewModels.Management.Tasks
 
         /// <summary>
         /// While a PC is selected, FilteredVMs holds only that PC's pending images. Typing a VM
-        /// filter replaces it with matches from the full list.
+        /// filter replaces it with matches from the full list. With no PC selected both lists are
+        /// left empty.
         /// </summary>
         private void FillVms()
         {
             // The reload must run before the queries below so that they read current tasks.
             ManagerDataStore.Instance.LoadData();
             FilteredVMs = new ObservableCollection<VM>();
-            var tasks = ManagerDataStore.Instance.Tasks.Where(x => x.ClientPCId == SelectedPC.Id);
+            var tasks = ManagerDataStore.Instance.Tasks.Where(x => SelectedPC != null && x.ClientPCId == SelectedPC.Id);
             CompletedLog.Clear();
             var vms = ManagerDataStore.Instance.VMs;
 
@@ -344,9 +345,11 @@ namespace VMDS.GUIClient.ViewModels.Management.Tasks
             CompletedLog = new ObservableCollection<string>();
         }
 
+        string _assigned;
         /// <summary>
-        /// Shows a message for the first conflict only and then stops looking. CanAdd calls this,
-        /// so the message can appear whenever Add's availability is checked.
+        /// Shows a message for the first conflict only and then stops looking. CanAdd calls this
+        /// whenever Add's availability is checked, so the same conflict is shown only once, until
+        /// it changes.
         /// </summary>
         bool AlreadyAssigned()
         {
@@ -355,10 +358,14 @@ namespace VMDS.GUIClient.ViewModels.Management.Tasks
                 var tasks = ManagerDataStore.Instance.Tasks.Where(x => x.ClientPCId == pc.Id && !x.Completed);
                 foreach (var vm in SelectedVMs.Where(vm => tasks.Any(t => t.VMId == vm.Id)))
                 {
-                    ShowMessageBox("Компьютеру " + pc.Name + " уже назначена установка " + vm.Name);
+                    string msg = "Компьютеру " + pc.Name + " уже назначена установка " + vm.Name;
+                    if (msg != _assigned)
+                        ShowMessageBox(msg);
+                    _assigned = msg;
                     return true;
                 }
             }
+            _assigned = null;
             return false;
         }
 

@@ -69,8 +69,8 @@ namespace VMDS.GUIClient.ViewModels.Management.VMs
             return new BaseCommand(upload, () =>
             {
                 // File.Exists returns false for a null or empty path, so Upload stays disabled
-                // until an existing file is chosen.
-                return File.Exists(Path);
+                // until an existing file is chosen and a VM is selected.
+                return File.Exists(Path) && ManagerDataStore.Instance.CurrentVM != null;
             });
         }
         private void upload()
