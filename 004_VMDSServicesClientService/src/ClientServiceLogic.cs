@@ -84,21 +84,24 @@ namespace VMDS.Services.ClientService
             private static List<TaskDataPack> getTi()
             {
                 var res = new List<TaskDataPack>();
-                foreach (var x in Jobs)
+                lock (Jobs)
                 {
-                    if (!x.IsCompleted)
+                    foreach (var x in Jobs)
                     {
-                        var t = new TaskDataPack()
+                        if (!x.IsCompleted)
                         {
-                            CurrentOperation = x.Message,
-                            CurrentProgress = x.Progress,
-                            ID = x.Id,
-                            VmID = x.VmOrOsId,
-                            VmName = x.VmOrOsName
-                        };
-                        res.Add(t);
-                    }
+                            var t = new TaskDataPack()
+                            {
+                                CurrentOperation = x.Message,
+                                CurrentProgress = x.Progress,
+                                ID = x.Id,
+                                VmID = x.VmOrOsId,
+                                VmName = x.VmOrOsName
+                            };
+                            res.Add(t);
+                        }
 
+                    }
                 }
                 return res;
             }
@@ -289,7 +292,9 @@ namespace VMDS.Services.ClientService
                 Logger.WriteLog("try to update product");
                 try
                 {
-                    Process.Start(UpdUNC + "\\setup.exe", "x");
+                    using (Process.Start(UpdUNC + "\\setup.exe", "x"))
+                    {
+                    }
                 }
                 catch
                 {
@@ -317,15 +322,20 @@ namespace VMDS.Services.ClientService
 
             private static void SetPermissions()
             {
-                string SPath = "d:\\virtual";
+                // Пользователям нужна запись только в хранилища VM и OS (запуск VM);
+                // папка data с config.ini службы им не открывается.
+                foreach (string SPath in new[] { "d:\\virtual\\vm", "d:\\virtual\\OS" })
+                {
+                    string CmdArg = SPath + " /t /e /g Все:c";
 
-                string CmdArg = SPath + " /t /e /g Все:f";
+                    var PInfo = new ProcessStartInfo("cacls", CmdArg);
+                    PInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                    PInfo.CreateNoWindow = true;
 
-                var PInfo = new ProcessStartInfo("cacls", CmdArg);
-                PInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                PInfo.CreateNoWindow = true;
-
-                Process.Start(PInfo);
+                    using (Process.Start(PInfo))
+                    {
+                    }
+                }
 
             }
 
@@ -348,7 +358,8 @@ namespace VMDS.Services.ClientService
                 updater.DoWork += updater_DoWork;
                 try
                 {
-                    InitJobs();
+                    lock (Jobs)
+                        InitJobs();
                 }
                 catch
                 {
@@ -472,14 +483,16 @@ namespace VMDS.Services.ClientService
 
         private static void ClearBits()
         {
-            BitsManager manager = new BitsManager();
-            BitsJobs Bitses = manager.EnumJobs();
-
-            var jobses = Bitses.Where(x => x.Value.DisplayName.Contains("VMDS_") && x.Value.State!=JobState.Transferring);
-
-            foreach (var x in jobses)
+            using (BitsManager manager = new BitsManager())
             {
-                x.Value.Cancel();
+                BitsJobs Bitses = manager.EnumJobs();
+
+                var jobses = Bitses.Where(x => x.Value.DisplayName.Contains("VMDS_") && x.Value.State!=JobState.Transferring);
+
+                foreach (var x in jobses)
+                {
+                    x.Value.Cancel();
+                }
             }
 
         }
@@ -535,7 +548,8 @@ namespace VMDS.Services.ClientService
                 CompleteOrDeleteTaskInfo(t);
 
 
-                Jobs.Remove(job);
+                lock (Jobs)
+                    Jobs.Remove(job);
 
                 SetPermissions();
                 
@@ -589,7 +603,8 @@ namespace VMDS.Services.ClientService
                     var pc = MS.GetPCs().FirstOrDefault(x => x.Name == Environment.MachineName);
                     if (pc != null)
                         MyId = pc.Id;
-                    InitJobs();
+                    lock (Jobs)
+                        InitJobs();
                 }
                 catch (Exception exception)
                 {
@@ -658,18 +673,22 @@ namespace VMDS.Services.ClientService
             {
                 var id = (int)_id;
 
-                var pc = MS.GetPCs().FirstOrDefault(x => x.Name == Environment.MachineName);
-
-                    var job = GetJobById(id,false);
-
-                if (pc != null)
+                try
                 {
-                    MyId = pc.Id;
-                }
-
-
-                    if (job == null)
+                    lock (Jobs)
                     {
+                        var pc = MS.GetPCs().FirstOrDefault(x => x.Name == Environment.MachineName);
+
+                        var job = GetJobById(id,false);
+
+                        if (pc != null)
+                        {
+                            MyId = pc.Id;
+                        }
+
+
+                        if (job == null)
+                        {
                             var task = new Task
                             {
                                 ClientPCId = MyId,
@@ -681,8 +700,14 @@ namespace VMDS.Services.ClientService
 
                             MS.AddTasks(new List<Task>{task});
                             InitJobs();
+                        }
                     }
-
+                }
+                catch (Exception exception)
+                {
+                    // Поток без обработчика: необработанное исключение остановило бы всю службу.
+                    Logger.WriteLog(exception.ToString(), true);
+                }
             }
 
             public static void Deploy(int id)

@@ -73,9 +73,9 @@ namespace VMDS.Services.ClientService
         VMDS.Business.Entities.TaskDataPack _ti;
         void copier_CopyProgress(object sender, CopyProgressEventArgs e)
         {
-            // Multiply before dividing to keep precision, e.g. 512 of 2048 bytes gives 25; a zero
-            // file size would make this divide by zero.
-            _ti.CurrentProgress = (int)(e.TotalBytesTransferred * 100 / e.TotalFileSize);
+            // Multiply before dividing to keep precision, e.g. 512 of 2048 bytes gives 25; an empty
+            // file counts as copied.
+            _ti.CurrentProgress = e.TotalFileSize == 0 ? 100 : (int)(e.TotalBytesTransferred * 100 / e.TotalFileSize);
             ClientServiceLogic.ChangeTaskInfo(_ti);
         } 
 
@@ -95,8 +95,9 @@ namespace VMDS.Services.ClientService
                     Logger.WriteLog(path +" does not exists",true,false);
                     return;
                 }
-            }catch
+            }catch (Exception ex)
             {
+                Logger.WriteLog("Unable to get share\n" + ex, true, false);
                 return;
             }
             string osRoot = path + @"\OS\";
@@ -106,6 +107,11 @@ namespace VMDS.Services.ClientService
             if (!IsInside(osRoot, path) || !IsInside(storage + @"OS\", storage + @"OS\" + _os.Name))
             {
                 Logger.WriteLog("Invalid OS name " + _os.Name, true, false);
+                return;
+            }
+            if (!Directory.Exists(path))
+            {
+                Logger.WriteLog(path + " does not exists", true, false);
                 return;
             }
             tempPath =  storage + "cache\\" + folderName;

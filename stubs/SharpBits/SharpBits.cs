@@ -39,7 +39,7 @@ namespace SharpBits.Base
         public BitsJob Job { get; internal set; }
     }
 
-    public class BitsManager
+    public class BitsManager : IDisposable
     {
         internal static readonly List<BitsJob> Jobs = new List<BitsJob>();
 
@@ -62,6 +62,13 @@ namespace SharpBits.Base
                 foreach (var job in Jobs)
                     res.Add(job.JobId, job);
             return res;
+        }
+
+        /// <summary>
+        /// BITS releases its COM manager here; this stand-in holds none.
+        /// </summary>
+        public void Dispose()
+        {
         }
 
         internal void Modified(BitsJob job) { Raise(OnJobModified, job); }

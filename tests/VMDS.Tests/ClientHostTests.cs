@@ -106,6 +106,8 @@ namespace VMDS.Tests
             IClientServiceContract cs = hosts.ClientService(callback);
             cs.Register();
             int id = AddVm("C3vm", 300 * 1000 * 1000);
+            // A second click while the first is being set up adds no second task or job.
+            cs.Deploy(id);
             cs.Deploy(id);
 
             Hosts.Wait(() => cs.GetCurrentOperations().Any(o => o.VmID == id && o.VmName == "C3vm"), 60);
@@ -118,7 +120,7 @@ namespace VMDS.Tests
         }
 
         [Fact]
-        public void OnlineVmsComeFromTheCacheWhileTheMainServiceIsDown()
+        public void OnlineVmsComeFromTheCacheAndDeployFailsQuietlyWhileTheMainServiceIsDown()
         {
             int id = ms.AddVm(new VM { Name = "C2vm" });
             Assert.Contains(hosts.ClientService().GetOnlineVMs(), v => v.Id == id);
@@ -126,6 +128,10 @@ namespace VMDS.Tests
             try
             {
                 Assert.Contains(hosts.ClientService().GetOnlineVMs(), v => v.Id == id);
+                // The deploy fails on its own thread; the client service goes on answering.
+                hosts.ClientService().Deploy(id);
+                Thread.Sleep(3000);
+                Assert.NotNull(hosts.ClientService().GetOfflineVMs());
             }
             finally
             {
