@@ -38,7 +38,7 @@ namespace VMDS.Tests
             ClientDir = Path.Combine(Dir, "client");
             foreach (string d in new[] { Share, Upd, ClientDir, Path.Combine(Dir, "host") })
                 Directory.CreateDirectory(d);
-            string built = output.Replace(Path.Combine("tests", "VMDS.Tests"), "006_VMDSServicesHosts");
+            string built = output.Replace(Path.Combine("tests", "VMDS.Tests"), "VMDS.Services.Hosts");
             foreach (string f in Directory.GetFiles(built))
                 File.Copy(f, Path.Combine(Dir, "host", Path.GetFileName(f)));
             exe = Path.Combine(Dir, "host", "VMDS.Services.Hosts.exe");
