@@ -168,15 +168,15 @@ namespace VMDS.Settings
                 Directory.CreateDirectory(local);
 
             List<string> sub_dirs = new List<string>() { "data", "OS", "VM", "cache" };
-            string temp;
+            string subDir;
             foreach (string dir in sub_dirs)
             {
                 // For example, d:\virtual\ + data gives d:\virtual\data.
-                temp = local + dir;
-                if (!Directory.Exists(temp))
+                subDir = local + dir;
+                if (!Directory.Exists(subDir))
                 {
-                    Logger.WriteLog("Create " + temp, false, false);
-                    Directory.CreateDirectory(temp);
+                    Logger.WriteLog("Create " + subDir, false, false);
+                    Directory.CreateDirectory(subDir);
                 }
             }
         }

@@ -31,7 +31,7 @@ namespace VMDS.Settings
         {
             get
             {
-                return _ini.IniReadValue(directories, "UpdatePath"); ;
+                return _ini.IniReadValue(directories, "UpdatePath");
             }
             set
             {
@@ -41,9 +41,7 @@ namespace VMDS.Settings
 
         private static string CurrentDir()
         {
-            Assembly assembly = Assembly.GetEntryAssembly();
-            string path = Path.GetDirectoryName(assembly.Location);
-            return path;
+            return Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
         }
 
         private static string IniPath

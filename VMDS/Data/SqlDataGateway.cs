@@ -166,10 +166,7 @@ namespace VMDS.Data
             ClientPC cpc = _db.ClientPCs.CreateObject();
             cpc.Name = pc.Name;
 
-            string ip = string.Empty;
-            if(pc.IP!=null) ip = pc.IP;
-
-            cpc.IP = ip;
+            cpc.IP = pc.IP ?? string.Empty;
             _db.ClientPCs.AddObject(cpc);
             _db.SaveChanges();
         }
