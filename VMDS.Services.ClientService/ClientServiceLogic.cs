@@ -237,11 +237,11 @@ namespace VMDS.Services.ClientService
                 {
                     SetPermissions();
                     string UpdUNC = MS.GetUpdateUNC();
-                    string UpSrv = UpdUNC + "\\setup.exe";
+                    string UpSetup = UpdUNC + "\\setup.exe";
 
                     string UpMsi = UpdUNC + "\\wixsetup.msi";
 
-                    if (!File.Exists(UpSrv))
+                    if (!File.Exists(UpSetup))
                         return false;
 
                     if (!File.Exists(UpMsi))
@@ -253,9 +253,9 @@ namespace VMDS.Services.ClientService
                     if (string.IsNullOrWhiteSpace(SW.ProductVersion))
                         return false;
 
-                    var newSW = MSI.GetVersionInfo(UpMsi);
+                    var newVersion = MSI.GetVersionInfo(UpMsi);
 
-                    if (SW.ProductVersion == newSW)
+                    if (SW.ProductVersion == newVersion)
                         return false;
                     return true;
                 }
@@ -268,12 +268,12 @@ namespace VMDS.Services.ClientService
             public static void UpdateProduct()
             {
                 string UpdUNC = MS.GetUpdateUNC();
-                string UpSrv = UpdUNC + "\\setup.exe";
+                string UpSetup = UpdUNC + "\\setup.exe";
 
                 string UpMsi = UpdUNC + "\\wixsetup.msi";
 
                 //ignore if main server update is not found
-                if (!File.Exists(UpSrv))
+                if (!File.Exists(UpSetup))
                     return;
 
                 if (!File.Exists(UpMsi))
@@ -285,14 +285,14 @@ namespace VMDS.Services.ClientService
                 if (string.IsNullOrWhiteSpace(SW.ProductVersion))
                     return;
 
-                var newSW = MSI.GetVersionInfo(UpMsi);
-                if (SW.ProductVersion == newSW)
+                var newVersion = MSI.GetVersionInfo(UpMsi);
+                if (SW.ProductVersion == newVersion)
                     return;
 
                 Logger.WriteLog("try to update product");
                 try
                 {
-                    using (Process.Start(UpdUNC + "\\setup.exe", "x"))
+                    using (Process.Start(UpSetup, "x"))
                     {
                     }
                 }
@@ -339,7 +339,7 @@ namespace VMDS.Services.ClientService
 
             }
 
-            public static void Test()
+            public static void Start()
             {
                 SetPermissions();
                 Cfg = new ClientConfiguration("d:\\virtual\\data\\config.ini");          
@@ -485,11 +485,11 @@ namespace VMDS.Services.ClientService
         {
             using (BitsManager manager = new BitsManager())
             {
-                BitsJobs Bitses = manager.EnumJobs();
+                BitsJobs bitsJobs = manager.EnumJobs();
 
-                var jobses = Bitses.Where(x => x.Value.DisplayName.Contains("VMDS_") && x.Value.State!=JobState.Transferring);
+                var jobsToCancel = bitsJobs.Where(x => x.Value.DisplayName.Contains("VMDS_") && x.Value.State!=JobState.Transferring);
 
-                foreach (var x in jobses)
+                foreach (var x in jobsToCancel)
                 {
                     x.Value.Cancel();
                 }
@@ -527,9 +527,9 @@ namespace VMDS.Services.ClientService
                         var id = job.Task.Id;
                         if (job.IsManual)
                         {
-                            var ts = MS.GetMyTasks(Environment.MachineName);
-                            var _t = ts.FirstOrDefault(x => x.VMId == job.VmOrOsId && x.IsManual);
-                            id = _t.Id;
+                            var myTasks = MS.GetMyTasks(Environment.MachineName);
+                            var manualTask = myTasks.FirstOrDefault(x => x.VMId == job.VmOrOsId && x.IsManual);
+                            id = manualTask.Id;
                         }
                         MS.CompleteTask(id);
                 
@@ -693,7 +693,7 @@ namespace VMDS.Services.ClientService
                             {
                                 ClientPCId = MyId,
                                 CreatedBy = Environment.UserName,
-                                Priority = (TaskPriority) TaskPriorities.Medium,
+                                Priority = TaskPriorities.Medium,
                                 IsManual = true,
                                 VMId = id
                             };

@@ -125,15 +125,15 @@ namespace VMDS.Services.ClientService
             }
             // Only top-level files are copied; subfolders of the OS folder are skipped. Any copy
             // failure stops the install and leaves the cache folder behind.
-            foreach(string directory in Directory.EnumerateFiles(path))
+            foreach(string file in Directory.EnumerateFiles(path))
             {
-                var fi = new FileInfo(directory);
+                var fi = new FileInfo(file);
                 string filename = fi.Name;
                 _currentFile = filename;
                 try
                 {
-                    Logger.WriteLog("Copying " + directory,false,false);
-                    copier.CopyFile(directory, tempPath + "\\" + filename);
+                    Logger.WriteLog("Copying " + file,false,false);
+                    copier.CopyFile(file, tempPath + "\\" + filename);
                 }
                 catch (Exception ex)
                 {

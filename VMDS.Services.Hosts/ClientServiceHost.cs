@@ -10,10 +10,10 @@ namespace VMDS.Services.Hosts
 {
     public class ClientServiceHost
     {
-        ServiceHost sampleServiceHost;
+        ServiceHost serviceHost;
         public ClientServiceHost(string Address)
         {
-            NetTcpBinding tcpBindingWithNoSecurity = new NetTcpBinding()
+            NetTcpBinding tcpBinding = new NetTcpBinding()
             {
                 CloseTimeout = TimeSpan.FromMinutes(10),
                 SendTimeout = TimeSpan.FromMinutes(10),
@@ -40,9 +40,9 @@ namespace VMDS.Services.Hosts
             };
             Uri baseAddressTcp = new Uri(Address);
             Uri mexTcpAddress = new Uri(string.Format("{0}/mex", baseAddressTcp.ToString()));
-            sampleServiceHost = new ServiceHost(typeof(ClientService.ClientService), baseAddressTcp);
+            serviceHost = new ServiceHost(typeof(ClientService.ClientService), baseAddressTcp);
 
-            sampleServiceHost.Description.Behaviors.Clear();
+            serviceHost.Description.Behaviors.Clear();
             ServiceBehaviorAttribute serviceBehavior = new ServiceBehaviorAttribute()
             {
                 InstanceContextMode = InstanceContextMode.PerCall,
@@ -50,33 +50,33 @@ namespace VMDS.Services.Hosts
                  ConcurrencyMode=ConcurrencyMode.Reentrant
                  
             };
-            sampleServiceHost.Description.Behaviors.Add(serviceBehavior);
+            serviceHost.Description.Behaviors.Add(serviceBehavior);
             //Enable metadata publishing.
             ServiceMetadataBehavior smb = new ServiceMetadataBehavior();
             smb.HttpGetEnabled = false;
-            sampleServiceHost.Description.Behaviors.Add(smb);
+            serviceHost.Description.Behaviors.Add(smb);
 
             // Enable exception details on faults
-            ServiceDebugBehavior stp = new ServiceDebugBehavior();
-            stp.HttpHelpPageEnabled = true;
-            stp.HttpsHelpPageEnabled = true;
+            ServiceDebugBehavior debugBehavior = new ServiceDebugBehavior();
+            debugBehavior.HttpHelpPageEnabled = true;
+            debugBehavior.HttpsHelpPageEnabled = true;
 
-            stp.IncludeExceptionDetailInFaults = true;
-            sampleServiceHost.Description.Behaviors.Add(stp);
+            debugBehavior.IncludeExceptionDetailInFaults = true;
+            serviceHost.Description.Behaviors.Add(debugBehavior);
 
 
 
-            sampleServiceHost.Credentials.WindowsAuthentication.IncludeWindowsGroups = true;
+            serviceHost.Credentials.WindowsAuthentication.IncludeWindowsGroups = true;
 
-            sampleServiceHost.AddServiceEndpoint(typeof(IClientServiceContract), tcpBindingWithNoSecurity, baseAddressTcp.ToString());
+            serviceHost.AddServiceEndpoint(typeof(IClientServiceContract), tcpBinding, baseAddressTcp.ToString());
             // Mono cannot open a second binding on the same port ("Address already in use"), so there
             // the metadata endpoint shares the service's binding.
-            sampleServiceHost.AddServiceEndpoint(typeof(IMetadataExchange), Type.GetType("Mono.Runtime") != null ? tcpBindingWithNoSecurity : mexBindingWithNoSecurity, mexTcpAddress.ToString());
+            serviceHost.AddServiceEndpoint(typeof(IMetadataExchange), Type.GetType("Mono.Runtime") != null ? tcpBinding : mexBindingWithNoSecurity, mexTcpAddress.ToString());
 
-            sampleServiceHost.Authorization.ImpersonateCallerForAllOperations = false;
+            serviceHost.Authorization.ImpersonateCallerForAllOperations = false;
 
-            sampleServiceHost.Open();
-            ClientServiceLogic.Test();
+            serviceHost.Open();
+            ClientServiceLogic.Start();
 
         }
         
