@@ -16,7 +16,7 @@ namespace VMDS.Services.Hosts
     {
 
 
-        ServiceHost sampleServiceHost;
+        ServiceHost serviceHost;
         static string GetFQDN()
         {
             string domainName = IPGlobalProperties.GetIPGlobalProperties().DomainName;
@@ -52,7 +52,7 @@ namespace VMDS.Services.Hosts
         string p = ServerConfiguration.UpdatePath;
         public void Open()
         {
-            NetTcpBinding tcpBindingWithNoSecurity = new NetTcpBinding()
+            NetTcpBinding tcpBinding = new NetTcpBinding()
             {
                 CloseTimeout = TimeSpan.FromMinutes(10),
                 SendTimeout = TimeSpan.FromMinutes(10),
@@ -81,15 +81,15 @@ namespace VMDS.Services.Hosts
             // Mono has no Windows message security (NotImplementedException at Open): there the
             // endpoint runs without it, the plain stand-in for Windows sign-in.
             if (Type.GetType("Mono.Runtime") != null)
-                tcpBindingWithNoSecurity.Security.Mode = SecurityMode.None;
-            tcpBindingWithNoSecurity.ReaderQuotas.MaxArrayLength = int.MaxValue;
+                tcpBinding.Security.Mode = SecurityMode.None;
+            tcpBinding.ReaderQuotas.MaxArrayLength = int.MaxValue;
             mexBindingWithNoSecurity.ReaderQuotas.MaxArrayLength = int.MaxValue;
-            tcpBindingWithNoSecurity.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
+            tcpBinding.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
             mexBindingWithNoSecurity.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
            
 
-            sampleServiceHost = new ServiceHost(typeof(MainService.MainService));
-            sampleServiceHost.Description.Behaviors.Clear();
+            serviceHost = new ServiceHost(typeof(MainService.MainService));
+            serviceHost.Description.Behaviors.Clear();
             ServiceBehaviorAttribute serviceBehavior = new ServiceBehaviorAttribute()
             {
                 InstanceContextMode = InstanceContextMode.PerCall,
@@ -98,40 +98,40 @@ namespace VMDS.Services.Hosts
                 AutomaticSessionShutdown = true
 
             };
-            sampleServiceHost.Description.Behaviors.Add(serviceBehavior);
+            serviceHost.Description.Behaviors.Add(serviceBehavior);
             ServiceThrottlingBehavior throttleBehavior = new ServiceThrottlingBehavior();
 
             throttleBehavior.MaxConcurrentCalls = 10000;
             throttleBehavior.MaxConcurrentSessions = 10000;
             throttleBehavior.MaxConcurrentInstances = 10000;
-            sampleServiceHost.Description.Behaviors.Add(throttleBehavior);
+            serviceHost.Description.Behaviors.Add(throttleBehavior);
             //Enable metadata publishing.
             ServiceMetadataBehavior smb = new ServiceMetadataBehavior();
             smb.HttpGetEnabled = false;
-            sampleServiceHost.Description.Behaviors.Add(smb);
+            serviceHost.Description.Behaviors.Add(smb);
 
             // Enable exception details on faults
-            ServiceDebugBehavior stp = new ServiceDebugBehavior();
-            stp.HttpHelpPageEnabled = true;
-            stp.HttpsHelpPageEnabled = true;
+            ServiceDebugBehavior debugBehavior = new ServiceDebugBehavior();
+            debugBehavior.HttpHelpPageEnabled = true;
+            debugBehavior.HttpsHelpPageEnabled = true;
 
-            stp.IncludeExceptionDetailInFaults = true;
-            sampleServiceHost.Description.Behaviors.Add(stp);
+            debugBehavior.IncludeExceptionDetailInFaults = true;
+            serviceHost.Description.Behaviors.Add(debugBehavior);
 
-            sampleServiceHost.Credentials.WindowsAuthentication.IncludeWindowsGroups = true;
-            sampleServiceHost.Credentials.WindowsAuthentication.AllowAnonymousLogons = false;
+            serviceHost.Credentials.WindowsAuthentication.IncludeWindowsGroups = true;
+            serviceHost.Credentials.WindowsAuthentication.AllowAnonymousLogons = false;
 
             string base_adress = "net.tcp://" + GetFQDN()+ ":1234/vmds";
             string base_adress_mex = "net.tcp://" + GetFQDN() + ":1235/vmds/mex";
           
-            sampleServiceHost.AddServiceEndpoint(typeof(IMainServiceContract), tcpBindingWithNoSecurity, base_adress);
-            sampleServiceHost.AddServiceEndpoint(typeof(IMetadataExchange), mexBindingWithNoSecurity, base_adress_mex);
+            serviceHost.AddServiceEndpoint(typeof(IMainServiceContract), tcpBinding, base_adress);
+            serviceHost.AddServiceEndpoint(typeof(IMetadataExchange), mexBindingWithNoSecurity, base_adress_mex);
             ServiceDiscoveryBehavior discoverybehaviour = new ServiceDiscoveryBehavior();
-            sampleServiceHost.Description.Behaviors.Add(discoverybehaviour);
+            serviceHost.Description.Behaviors.Add(discoverybehaviour);
             // Mono's AddServiceEndpoint throws for a discovery endpoint; Description.Endpoints takes it.
-            sampleServiceHost.Description.Endpoints.Add(new UdpDiscoveryEndpoint());
-            sampleServiceHost.Authorization.ImpersonateCallerForAllOperations = false;
-            sampleServiceHost.Open();
+            serviceHost.Description.Endpoints.Add(new UdpDiscoveryEndpoint());
+            serviceHost.Authorization.ImpersonateCallerForAllOperations = false;
+            serviceHost.Open();
            
 
         }
