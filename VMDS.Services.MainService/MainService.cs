@@ -152,14 +152,14 @@ namespace VMDS.Services.MainService
                         return;
                     }
                     var unreachables = new List<RegPc>(UnknownOnlinePCs);
-                    foreach (var regPc in unreachables.Select(regPc => new { regPc, timeout = DateTime.Now - regPc.LastConnect }).Where(@t => @t.timeout.TotalMinutes > 1)
-                        .Select(@t => UnknownOnlinePCs.SingleOrDefault(x => x.PC.Name == @t.regPc.PC.Name)).Where(todelete => todelete != null))
+                    foreach (var regPc in unreachables.Select(regPc => new { regPc, timeout = DateTime.Now - regPc.LastConnect }).Where(t => t.timeout.TotalMinutes > 1)
+                        .Select(t => UnknownOnlinePCs.SingleOrDefault(x => x.PC.Name == t.regPc.PC.Name)).Where(todelete => todelete != null))
                     {
                         UnknownOnlinePCs.Remove(regPc);
                     }
                     unreachables = new List<RegPc>(OnlinePCs);
-                    foreach (var regPc in unreachables.Select(regPc => new { regPc, timeout = DateTime.Now - regPc.LastConnect }).Where(@t => @t.timeout.TotalSeconds > 59)
-                        .Select(@t => OnlinePCs.SingleOrDefault(x => x.PC.Name == @t.regPc.PC.Name)).Where(todelete => todelete != null))
+                    foreach (var regPc in unreachables.Select(regPc => new { regPc, timeout = DateTime.Now - regPc.LastConnect }).Where(t => t.timeout.TotalSeconds > 59)
+                        .Select(t => OnlinePCs.SingleOrDefault(x => x.PC.Name == t.regPc.PC.Name)).Where(todelete => todelete != null))
                     {
                         OnlinePCs.Remove(regPc);
                     }
