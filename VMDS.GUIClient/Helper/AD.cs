@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.DirectoryServices;
 
@@ -20,27 +19,22 @@ namespace VMDS.GUIClient.Helper
             using (DirectorySearcher search = new DirectorySearcher(root))
             {
                 //set the filter to search for only computers
-                string name = "computer";
-                string query = "(objectCategory=" + name + ")";
-                search.Filter = query;
+                search.Filter = "(objectCategory=computer)";
 
                 //iterate the search results
                 using (SearchResultCollection results = search.FindAll())
                 foreach (SearchResult item in results)
                 using (DirectoryEntry entry = item.GetDirectoryEntry())
                 {
-                    string entryPath = entry.Name;
+                    string computerName = entry.Name;
                     // Name is the relative name, e.g. "CN=PC01", so dropping the first three
                     // characters leaves "PC01".
-                    entryPath = entryPath.Remove(0, 3);
-                    computerNames.Add(entryPath);
+                    computerName = computerName.Remove(0, 3);
+                    computerNames.Add(computerName);
                 }
             }
 
-            var cn = computerNames.ToArray();
-            Array.Sort(cn);
-            computerNames.Clear();
-            computerNames.AddRange(cn);
+            computerNames.Sort();
             return computerNames;
         }
     }

@@ -6,12 +6,12 @@ namespace VMDS.GUIClient.Helper
     /// </summary>
     static class CrossWindowConnector
     {
-        private static PageStorage _p;
+        private static PageStorage _pages;
         public static PageStorage Pages
         {
             get
             {
-                return _p;
+                return _pages;
             }
         }
 
@@ -23,7 +23,7 @@ namespace VMDS.GUIClient.Helper
         static CrossWindowConnector()
         {
             // Created once in the static constructor, so Pages is never null.
-            _p = new PageStorage();
+            _pages = new PageStorage();
         }
     }
 
@@ -37,7 +37,7 @@ namespace VMDS.GUIClient.Helper
         /// <summary>
         /// Static initializers run in textual order, so _pref must stay declared above this line.
         /// </summary>
-        static string _mp = _pref + "/Management";
+        static string _managementPrefix = _pref + "/Management";
 
 
         public string VmLibrary
@@ -54,52 +54,52 @@ namespace VMDS.GUIClient.Helper
         }
         public string Management
         {
-            get { return _mp + "/ManagementConsole.xaml"; }
+            get { return _managementPrefix + "/ManagementConsole.xaml"; }
         }
         public string ClientsManagement
         {
-            get { return _mp + "/Clients/ClientsManagement.xaml"; }
+            get { return _managementPrefix + "/Clients/ClientsManagement.xaml"; }
         }
         public string OsManagement
         {
-            get { return _mp + "/OSs/OsManagement.xaml"; }
+            get { return _managementPrefix + "/OSs/OsManagement.xaml"; }
         }
         public string TaskManagement
         {
-            get { return _mp + "/Tasks/TaskManagement.xaml"; }
+            get { return _managementPrefix + "/Tasks/TaskManagement.xaml"; }
         }
         public string VmManagement
         {
-            get { return _mp + "/VMs/VmManagement.xaml"; }
+            get { return _managementPrefix + "/VMs/VmManagement.xaml"; }
         }
         public string VmAdmHost
         {
-            get { return _mp + "/VMs/VmAdmHost.xaml"; }
+            get { return _managementPrefix + "/VMs/VmAdmHost.xaml"; }
         }
         public string VmWizard
         {
-            get { return _mp + "/VMs/VmWizard.xaml"; }
+            get { return _managementPrefix + "/VMs/VmWizard.xaml"; }
         }
 
         public string AddVmStep1
         {
-            get { return _mp + "/VMs/AddVmStep1.xaml"; }
+            get { return _managementPrefix + "/VMs/AddVmStep1.xaml"; }
         }
         public string AddVmStep2
         {
-            get { return _mp + "/VMs/AddVmStep2.xaml"; }
+            get { return _managementPrefix + "/VMs/AddVmStep2.xaml"; }
         }
         public string AddVmStep3
         {
-            get { return _mp + "/VMs/AddVmStep3.xaml"; }
+            get { return _managementPrefix + "/VMs/AddVmStep3.xaml"; }
         }
         public string AddVmStep4
         {
-            get { return _mp + "/VMs/AddVmStep4.xaml"; }
+            get { return _managementPrefix + "/VMs/AddVmStep4.xaml"; }
         }
         public string SubjectsManagement
         {
-            get { return _mp + "/Subjects/SubjectsManagement.xaml"; }
+            get { return _managementPrefix + "/Subjects/SubjectsManagement.xaml"; }
         }
     }
 }

@@ -135,9 +135,9 @@ namespace VMDS.GUIClient.Model
             }
             string share_path = "";
             string zip_path = LocalPath;
-            bool req = ZipRequired(LocalPath);
+            bool zipRequired = ZipRequired(LocalPath);
 
-            if (req)
+            if (zipRequired)
             {
                 FastZipEvents events = new FastZipEvents();
 
@@ -190,14 +190,14 @@ namespace VMDS.GUIClient.Model
                 // A copy failure sets the message, removes a temporary archive made here and
                 // rethrows, so the caller sees the copy failure.
                 OperMessage = MsgCopyError;
-                if (req)
+                if (zipRequired)
                 {
                     File.Delete(zip_path);
                 }
                 throw;
             }
             // Only an archive created here is deleted; a supplied .zip file is left in place.
-            if (req)
+            if (zipRequired)
             {
                 OperMessage = MsgTempClear;
                 File.Delete(zip_path);
@@ -207,8 +207,7 @@ namespace VMDS.GUIClient.Model
         private void events_ProcessFile(object sender, ICSharpCode.SharpZipLib.Core.ScanEventArgs e)
         {
             // Only the file name is shown, without its folder.
-            string fname = (new FileInfo(e.Name)).Name;
-            this.OperMessage = MsgZipping + fname;
+            this.OperMessage = MsgZipping + new FileInfo(e.Name).Name;
         }
 
         private void events_Progress(object sender, ICSharpCode.SharpZipLib.Core.ProgressEventArgs e)

@@ -14,7 +14,7 @@ namespace VMDS.GUIClient.Model
         private ObservableCollection<ScreenShot> _scrs;
         private string _unc;
         private static ManagerDataStore _inst = new ManagerDataStore();
-        private ObservableCollection<Task> _t;
+        private ObservableCollection<Task> _tasks;
 
         public ObservableCollection<VM> VMs
         {
@@ -40,8 +40,8 @@ namespace VMDS.GUIClient.Model
 
         public ObservableCollection<Task> Tasks
         {
-            get { return this._t; }
-            set { this._t = value; this.OnProp("Tasks"); }
+            get { return this._tasks; }
+            set { this._tasks = value; this.OnProp("Tasks"); }
         }
 
         /// <summary>

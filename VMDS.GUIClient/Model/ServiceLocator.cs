@@ -54,9 +54,7 @@ namespace VMDS.GUIClient.Model
                 // Every get builds a new duplex client on a fresh NetTcpBinding. All of them share
                 // one callback object.
                 var instanceContext = new InstanceContext(CallBack);
-                var res = new ClientServiceContractClient(instanceContext, new NetTcpBinding(), new EndpointAddress(CsAddress));
-
-                return res;
+                return new ClientServiceContractClient(instanceContext, new NetTcpBinding(), new EndpointAddress(CsAddress));
             }
         }
         

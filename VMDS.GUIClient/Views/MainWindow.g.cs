@@ -32,14 +32,14 @@ namespace VMDS.GUIClient.Views {
         
         
         #line 110 "..\..\..\Views\MainWindow.xaml"
-        internal System.Windows.Controls.Button button_Copy1;
+        internal System.Windows.Controls.Button TaskLibButton;
         
         #line default
         #line hidden
         
         
         #line 132 "..\..\..\Views\MainWindow.xaml"
-        internal System.Windows.Controls.Button button;
+        internal System.Windows.Controls.Button AdmButton;
         
         #line default
         #line hidden
@@ -111,10 +111,10 @@ namespace VMDS.GUIClient.Views {
             this.stackPanel = ((System.Windows.Controls.StackPanel)(target));
             return;
             case 4:
-            this.button_Copy1 = ((System.Windows.Controls.Button)(target));
+            this.TaskLibButton = ((System.Windows.Controls.Button)(target));
             return;
             case 5:
-            this.button = ((System.Windows.Controls.Button)(target));
+            this.AdmButton = ((System.Windows.Controls.Button)(target));
             return;
             case 6:
             this.frmContent = ((System.Windows.Controls.Frame)(target));

@@ -11,14 +11,14 @@ namespace VMDS.GUIClient.Views.Management {
         
         
         #line 42 "..\..\..\Views\Management\TaskManagement.xaml"
-        internal System.Windows.Controls.Button AddBut_Copy7;
+        internal System.Windows.Controls.Button AssignButton;
         
         #line default
         #line hidden
         
         
         #line 51 "..\..\..\Views\Management\TaskManagement.xaml"
-        internal System.Windows.Controls.Button AddBut_Copy2;
+        internal System.Windows.Controls.Button StopTaskButton;
         
         #line default
         #line hidden
@@ -59,10 +59,10 @@ namespace VMDS.GUIClient.Views.Management {
             switch (connectionId)
             {
             case 1:
-            this.AddBut_Copy7 = ((System.Windows.Controls.Button)(target));
+            this.AssignButton = ((System.Windows.Controls.Button)(target));
             return;
             case 2:
-            this.AddBut_Copy2 = ((System.Windows.Controls.Button)(target));
+            this.StopTaskButton = ((System.Windows.Controls.Button)(target));
             return;
             }
             this._contentLoaded = true;
