@@ -12,16 +12,13 @@ namespace VMDS.GUIClient.ViewModels
     {
         private BitmapImage _img;
     
-        /// <summary>
-        /// Holds the image object itself, not a path.
-        /// </summary>
-        public BitmapImage ImagePath
+        public BitmapImage Icon
         {
             get { return _img; }
             set
             {
                 _img = value;
-                OnPropertyChanged(() => ImagePath);
+                OnPropertyChanged(() => Icon);
             }
         }
 

@@ -14,8 +14,7 @@ namespace VMDS.GUIClient.ViewModels
             _admLibButText = "Управление";
             // The operations count is read once here. This class does not change the button text
             // when the count changes.
-            int c = OperationsViewModel.Instance.GetCount();
-            _taskLibButText = "Текущие операции (" + c + ")";
+            _taskLibButText = "Текущие операции (" + OperationsViewModel.Instance.GetCount() + ")";
             // Going through the setter also sets the flags, so the library starts selected.
             NavigationLink = CrossWindowConnector.Pages.VmLibrary;
             // Registers this instance so other windows can switch pages through
@@ -45,10 +44,10 @@ namespace VMDS.GUIClient.ViewModels
 
         public ICommand VmSelect
         {
-            get { return new BaseCommand(Reflesh); }
+            get { return new BaseCommand(SelectVmLibrary); }
         }
 
-        void Reflesh()
+        void SelectVmLibrary()
         {
             NavigationLink = CrossWindowConnector.Pages.VmLibrary;
         }

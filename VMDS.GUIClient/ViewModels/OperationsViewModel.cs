@@ -171,7 +171,7 @@ namespace VMDS.GUIClient.ViewModels
         /// </summary>
         private void Operations_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            SayToMainView();
+            UpdateTaskLibButtonText();
             OnPropertyChanged(() => Operations);
         }
 
@@ -181,8 +181,7 @@ namespace VMDS.GUIClient.ViewModels
         /// </summary>
         public bool IsBusy(VM vm)
         {
-            var res = Operations.Any(op => op.VmOrOsID == vm.Id);
-            return res;
+            return Operations.Any(op => op.VmOrOsID == vm.Id);
         }
 
         public int GetCount()
@@ -197,7 +196,7 @@ namespace VMDS.GUIClient.ViewModels
             }
         }
 
-        private void SayToMainView()
+        private void UpdateTaskLibButtonText()
         {
             if (CrossWindowConnector.MainView != null)
             {

@@ -171,15 +171,15 @@ namespace VMDS.GUIClient.ViewModels
         /// </summary>
         private int FreeRam()
         {
-            var ram=new PerformanceCounter
+            var counter=new PerformanceCounter
                          {
                              CategoryName = "Memory",
                              CounterName = "Available Bytes"
                          };
-            var ram2 = (int)(ram.NextValue() / 1024f / 1024f);
-            ram.Dispose();
+            var freeMegabytes = (int)(counter.NextValue() / 1024f / 1024f);
+            counter.Dispose();
 
-            return ram2;
+            return freeMegabytes;
         }
 
         //replaces some parameters in a .vmx file with the selected memory and the processor core count
@@ -272,9 +272,9 @@ namespace VMDS.GUIClient.ViewModels
 
         private void startvm()
         {
-            var co = new ClientConfiguration(@"d:\virtual\data\config.ini");
+            var config = new ClientConfiguration(@"d:\virtual\data\config.ini");
             // LocalStorage is joined without a separator, so it must end with a backslash.
-            string vmloc = co.LocalStorage + "vm\\" + VmName;
+            string vmloc = config.LocalStorage + "vm\\" + VmName;
         
             // On Windows "*.vmx" can also match longer extensions such as ".vmxf", so the
             // Extension test keeps exact ".vmx" only. SingleOrDefault throws if two such files
@@ -286,10 +286,10 @@ namespace VMDS.GUIClient.ViewModels
             {
                 ProcessVmxFile(vmx);
 
-                string vkfile = Repozitory.VMplayerPath + "\\vmplayer.exe";
+                string playerPath = Repozitory.VMplayerPath + "\\vmplayer.exe";
 
                 // Quoted so a path with spaces reaches the player as one argument.
-                Process.Start(vkfile, "\"" + vmx + "\"");
+                Process.Start(playerPath, "\"" + vmx + "\"");
             }
             // Hiding the dialog also resets its state through init.
             Visible = false;

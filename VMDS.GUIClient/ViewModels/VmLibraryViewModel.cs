@@ -46,10 +46,9 @@ namespace VMDS.GUIClient.ViewModels
 			var data = new ObservableCollection<VM>(Repozitory.OnlineVms);//Выбираем онлайн машины
 			foreach (var vm in Repozitory.OfflineVms)
 			{
-				var vm1 = vm;
 				// A machine that is both on the share and installed locally appears once, taken
 				// from the online list.
-				if (data.SingleOrDefault(x => x.Id == vm1.Id) == null)
+				if (data.SingleOrDefault(x => x.Id == vm.Id) == null)
 				{
 					data.Add(vm);
 				}
@@ -93,8 +92,7 @@ namespace VMDS.GUIClient.ViewModels
 			{
 				return false;
 			}
-			var vm=cvm.Vm;
-		    var res = OperationsViewModel.Instance.IsBusy(vm);
+		    var res = OperationsViewModel.Instance.IsBusy(cvm.Vm);
 			if (res)
 			{
 				LockMessage = "Идет установка. Операции недоступны";
@@ -200,7 +198,7 @@ namespace VMDS.GUIClient.ViewModels
 		if (!Directory.Exists(path)) return;
 		    var file =Directory.EnumerateFiles(path, "icon.*").FirstOrDefault();
 			if (file!=null)
-			{vm.ImagePath = FileToBitmap(file);}	
+			{vm.Icon = FileToBitmap(file);}	
 		}
 		BitmapImage FileToBitmap(string file)
 		{
@@ -296,7 +294,7 @@ namespace VMDS.GUIClient.ViewModels
                 foreach (var file in Directory.EnumerateFiles(path, ext))
                 {
 					// The icon was already added first, so it is skipped here to appear only once.
-					if (file != path + "\\icon.png")
+					if (file != icon)
 					{
 					    var scr = new Screenshot {Image = FileToBitmap(file)};
 					    Dispatcher.FromThread(thread).Invoke(new Action(() => ScreenShots.Add(scr)), DispatcherPriority.Render);
@@ -362,8 +360,7 @@ namespace VMDS.GUIClient.ViewModels
 		 {
 			 get {
 				 return new BaseCommand(()=>{
-				                             		var mw = CrossWindowConnector.MainView;
-				                             		(mw as MainWindowViewModel).NavigationLink = CrossWindowConnector.Pages.Operations;
+				                             		(CrossWindowConnector.MainView as MainWindowViewModel).NavigationLink = CrossWindowConnector.Pages.Operations;
 				                             }, null);}
 		 }
 		 public ICommand StartVm

@@ -24,7 +24,7 @@ namespace VMDS.GUIClient.ViewModels.Management.Clients
         private ObservableCollection<ClientPC> _pcsad;
         private ObservableCollection<ClientPC> _pcsselected;
         private ObservableCollection<ClientPC> _pcstoadd;
-        private bool _refl;
+        private bool _canRefresh;
         private string _filter;
         private string _newname;
         private ObservableCollection<string> _online;
@@ -213,10 +213,10 @@ namespace VMDS.GUIClient.ViewModels.Management.Clients
 
         public bool CanRefesh
         {
-            get { return _refl; }
+            get { return _canRefresh; }
             set
             {
-                _refl = value;
+                _canRefresh = value;
                 OnPropertyChanged(() => CanRefesh);
             }
         }

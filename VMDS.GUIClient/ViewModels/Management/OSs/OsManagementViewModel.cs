@@ -45,11 +45,11 @@ namespace VMDS.GUIClient.ViewModels.Management.OSs
             get { return _opprg; }
             set { _opprg = value; OnPropertyChanged(()=>OperProgress); }
         }
-        private bool _ld;
+        private bool _addDialog;
         public bool AddDialog
         {
-            get { return _ld; }
-            set { _ld = value; OnPropertyChanged(()=>AddDialog); }
+            get { return _addDialog; }
+            set { _addDialog = value; OnPropertyChanged(()=>AddDialog); }
         }
 
 private BackgroundWorker _worker;
@@ -95,13 +95,13 @@ private BackgroundWorker _worker;
 
         private string _newName;
         private string _newPath;
-        Thread t;
+        Thread _uploadThread;
         void cancel()
         {
-            // t is set only while DoWork runs and is cleared on completion, so the cancel happens
-            // only during an upload. The running archive or copy still ends, and DoWork then skips
-            // the registration.
-            if (t!=null)
+            // _uploadThread is set only while DoWork runs and is cleared on completion, so the cancel
+            // happens only during an upload. The running archive or copy still ends, and DoWork then
+            // skips the registration.
+            if (_uploadThread!=null)
             {
                 _worker.CancelAsync();
             }
@@ -143,8 +143,8 @@ bool CanAdd()
                 OperMessage = "Укажите путь к файлу";
                 return false;
             }
-            string etype = new FileInfo(NewOsPath).Extension;
-            if (etype.ToLower() != ".vmx" && etype.ToLower() != ".zip")
+            string extension = new FileInfo(NewOsPath).Extension;
+            if (extension.ToLower() != ".vmx" && extension.ToLower() != ".zip")
             {
                 OperMessage = "Неверный тип файла";
                 return false;
@@ -173,7 +173,7 @@ _worker = new BackgroundWorker { WorkerSupportsCancellation = true };
 
         void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            t = null;
+            _uploadThread = null;
             // A failed upload or registration leaves the dialog open and is reported.
             if (e.Error != null)
             {
@@ -184,12 +184,12 @@ _worker = new BackgroundWorker { WorkerSupportsCancellation = true };
         void _worker_DoWork(object sender, DoWorkEventArgs e)
         {
             // Recorded so that cancel knows an upload is running.
-            t = Thread.CurrentThread;
+            _uploadThread = Thread.CurrentThread;
             // Re-queries CanAdd, which now sees the worker busy and disables the add button.
             OnPropertyChanged(()=>AddOs);
             var deployer = new Deployer()
                                {SubDirectory = "OS", TargetName = NewOsName, LocalPath = NewOsPath, CacheDirectory = Environment.GetEnvironmentVariable("VMDSACTUALSOURCE") + "\\cache"};
-            deployer.PropertyChanged += d_PropertyChanged;
+            deployer.PropertyChanged += deployer_PropertyChanged;
             deployer.Start();
             // A cancelled upload is not registered.
             if (_worker.CancellationPending) return;
@@ -206,7 +206,7 @@ _worker = new BackgroundWorker { WorkerSupportsCancellation = true };
         /// <summary>
         /// Mirrors the deployer's message and progress into this view model's bound properties.
         /// </summary>
-        void d_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        void deployer_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "OperMessage")
                 OperMessage = ((VMDS.GUIClient.Model.Deployer)sender).OperMessage;

@@ -336,9 +336,9 @@ namespace VMDS.GUIClient.ViewModels.Management.Tasks
         public TaskManagementViewModel()
         {
             SelectedPCs = new ObservableCollection<ClientPC>();
-            SelectedPCs.CollectionChanged += CollectionChanged;
+            SelectedPCs.CollectionChanged += Selection_CollectionChanged;
             SelectedVMs = new ObservableCollection<VM>();
-            SelectedVMs.CollectionChanged += CollectionChanged;
+            SelectedVMs.CollectionChanged += Selection_CollectionChanged;
             PCs = ManagerDataStore.Instance.ClientPCs;
             VMs = ManagerDataStore.Instance.VMs;
             FilteredPCs = PCs;
@@ -377,9 +377,9 @@ namespace VMDS.GUIClient.ViewModels.Management.Tasks
             // Add stays disabled until a date is picked.
             bool correctDate = ExpDate >= DateTime.Now;
             // This is true when none of the chosen pairs already has a pending task.
-            bool alreadyAssigned = !AlreadyAssigned();
+            bool notAssigned = !AlreadyAssigned();
 
-            return hasSelection && hasVms && correctDate && alreadyAssigned;
+            return hasSelection && hasVms && correctDate && notAssigned;
         }
         private void add()
         {
@@ -437,7 +437,7 @@ namespace VMDS.GUIClient.ViewModels.Management.Tasks
         /// <summary>
         /// Either selection list changing re-raises Add so its CanExecute runs again.
         /// </summary>
-        private void CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        private void Selection_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             OnPropertyChanged(() => Add);
         }

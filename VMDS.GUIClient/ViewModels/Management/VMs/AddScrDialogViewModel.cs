@@ -60,11 +60,11 @@ namespace VMDS.GUIClient.ViewModels.Management.VMs
         {
             get
             {
-                return comm();
+                return CreateUploadCommand();
             }
         }
 
-        BaseCommand comm()
+        BaseCommand CreateUploadCommand()
         {
             return new BaseCommand(upload, () =>
             {

@@ -134,18 +134,18 @@ namespace VMDS.GUIClient.ViewModels.Management.VMs
 
         public ICommand Change
         {
-            get { return getCommand(); }
+            get { return CreateChangeCommand(); }
         }
 
         /// <summary>
         /// Enablement is computed once, when the command is created. The comparison ignores case,
         /// so "Lab" versus "lab" leaves the command disabled.
         /// </summary>
-        private BaseCommand getCommand()
+        private BaseCommand CreateChangeCommand()
         {
-            bool can1 = !(CurrentVM == null);
-            bool can2 = false;
-            if (can1)
+            bool hasVm = CurrentVM != null;
+            bool descriptionChanged = false;
+            if (hasVm)
             {
                 string odescr = CurrentVM.Description;
                 if (odescr == null)
@@ -153,11 +153,10 @@ namespace VMDS.GUIClient.ViewModels.Management.VMs
                     odescr = "";
                 }
 
-                can2 = odescr.ToLower() != VmDescr.ToLower();
+                descriptionChanged = odescr.ToLower() != VmDescr.ToLower();
             }
 
-            return new BaseCommand(change, () => ((can1 &&
-                                                   can2 != false)));
+            return new BaseCommand(change, () => hasVm && descriptionChanged);
         }
 
         private void change()
@@ -195,9 +194,7 @@ namespace VMDS.GUIClient.ViewModels.Management.VMs
         /// </summary>
         private void Delete()
         {
-            var msgb = MessageBox.Show("Удалить?", "", MessageBoxButton.YesNo);
-
-            if (msgb == MessageBoxResult.Yes)
+            if (MessageBox.Show("Удалить?", "", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 try
                 {
