@@ -37,7 +37,7 @@ namespace VMDS.Tests
     }
 
     /// <summary>
-    /// Jobs C1-C6: the client service of this PC (vmhost) against the running main service.
+    /// The client service of this PC (vmhost) against the running main service.
     /// </summary>
     [Collection("hosts")]
     public class ClientHostTests : IDisposable
@@ -87,14 +87,14 @@ namespace VMDS.Tests
             IClientServiceContract cs = hosts.ClientService(callback);
             cs.Register();
             // Big enough that the job cannot end before ClientServiceLogic subscribes to it.
-            int id = AddVm("C4vm", 1000 * 1000);
+            int id = AddVm("AssignedVm", 1000 * 1000);
             int pc = ms.GetPCs().Single(p => p.Name == Environment.MachineName).Id;
             ms.AddTasks(new List<Task> { new Task { ClientPCId = pc, VMId = id, CreatedBy = "adm" } });
 
             Hosts.Wait(() => callback.Has("completed " + id), 150);
             Assert.True(callback.Has("added " + id));
             Assert.True(callback.Has("changed " + id));
-            Assert.True(File.Exists(Installed("C4vm")));
+            Assert.True(File.Exists(Installed("AssignedVm")));
             Assert.True(ms.GetAllTasks().Single(t => t.VMId == id).Completed);
             Assert.Contains(cs.GetOfflineVMs(), v => v.Id == id);
         }
@@ -105,14 +105,14 @@ namespace VMDS.Tests
             var callback = new Callback();
             IClientServiceContract cs = hosts.ClientService(callback);
             cs.Register();
-            int id = AddVm("C3vm", 300 * 1000 * 1000);
+            int id = AddVm("ManualVm", 300 * 1000 * 1000);
             // A second click while the first is being set up adds no second task or job.
             cs.Deploy(id);
             cs.Deploy(id);
 
-            Hosts.Wait(() => cs.GetCurrentOperations().Any(o => o.VmID == id && o.VmName == "C3vm"), 60);
+            Hosts.Wait(() => cs.GetCurrentOperations().Any(o => o.VmID == id && o.VmName == "ManualVm"), 60);
             Hosts.Wait(() => callback.Has("completed " + id), 120);
-            Assert.Equal(300 * 1000 * 1000, new FileInfo(Installed("C3vm")).Length);
+            Assert.Equal(300 * 1000 * 1000, new FileInfo(Installed("ManualVm")).Length);
             Task task = ms.GetAllTasks().Single(t => t.VMId == id);
             Assert.True(task.IsManual);
             Assert.True(task.Completed);
@@ -122,7 +122,7 @@ namespace VMDS.Tests
         [Fact]
         public void OnlineVmsComeFromTheCacheAndDeployFailsQuietlyWhileTheMainServiceIsDown()
         {
-            int id = ms.AddVm(new VM { Name = "C2vm" });
+            int id = ms.AddVm(new VM { Name = "CachedVm" });
             Assert.Contains(hosts.ClientService().GetOnlineVMs(), v => v.Id == id);
             hosts.Stop(true);
             try

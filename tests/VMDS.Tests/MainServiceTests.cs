@@ -10,7 +10,7 @@ using Xunit;
 namespace VMDS.Tests
 {
     /// <summary>
-    /// Jobs M1-M7 of the main service over net.tcp, through the client service's own proxy.
+    /// The main service's operations over net.tcp, through the client service's own proxy.
     /// </summary>
     [Collection("hosts")]
     public class MainServiceTests : IDisposable
@@ -37,7 +37,7 @@ namespace VMDS.Tests
         [Fact]
         public void VmIsAddedUpdatedAndDeletedWithItsTasksAndShareFolder()
         {
-            int id = ms.AddVm(new VM { Name = "M1vm", Description = "a" });
+            int id = ms.AddVm(new VM { Name = "LabVm", Description = "a" });
             VM vm = ms.GetVMs().Single(v => v.Id == id);
             Assert.NotNull(vm.CreatedBy);
             Assert.Equal(DateTime.Today, vm.Date.Date);
@@ -45,7 +45,7 @@ namespace VMDS.Tests
             ms.UpdateVm(vm);
             Assert.Equal("b", ms.GetVMs().Single(v => v.Id == id).Description);
 
-            string folder = hosts.Share + @"\VM\M1vm";
+            string folder = hosts.Share + @"\VM\LabVm";
             Directory.CreateDirectory(folder);
             ms.AddTasks(new List<Task> { new Task { ClientPCId = 9100, VMId = id } });
             ms.DeleteVM(id);
@@ -58,21 +58,21 @@ namespace VMDS.Tests
         [Fact]
         public void OsIsAddedAndDeletedWithItsShareFolder()
         {
-            ms.AddOs("M2os");
-            OS os = ms.GetOSs().Single(o => o.Name == "M2os");
+            ms.AddOs("LabOs");
+            OS os = ms.GetOSs().Single(o => o.Name == "LabOs");
             Assert.Equal(0, os.Version);
-            Directory.CreateDirectory(hosts.Share + @"\OS\M2os");
+            Directory.CreateDirectory(hosts.Share + @"\OS\LabOs");
             ms.DeleteOS(os.Id);
             Assert.DoesNotContain(ms.GetOSs(), o => o.Id == os.Id);
-            Assert.False(Directory.Exists(hosts.Share + @"\OS\M2os"));
+            Assert.False(Directory.Exists(hosts.Share + @"\OS\LabOs"));
         }
 
         [Fact]
         public void DeleteOsFailsForAnUnknownIdButNotForAMissingShareFolder()
         {
             Assert.Contains("Os not found", Fault(() => ms.DeleteOS(-1)));
-            hosts.MainService().AddOs("M2nofolder");
-            OS os = hosts.MainService().GetOSs().Single(o => o.Name == "M2nofolder");
+            hosts.MainService().AddOs("NoFolderOs");
+            OS os = hosts.MainService().GetOSs().Single(o => o.Name == "NoFolderOs");
             hosts.MainService().DeleteOS(os.Id);
             Assert.DoesNotContain(hosts.MainService().GetOSs(), o => o.Id == os.Id);
         }
@@ -98,47 +98,47 @@ namespace VMDS.Tests
         [Fact]
         public void PcsAreAddedOnceByNameAndRemovedButNotAddedOneByOne()
         {
-            ms.AddPCs(new List<ClientPC> { new ClientPC { Name = "M4-A" }, new ClientPC { Name = "M4-B" } });
-            ms.AddPCs(new List<ClientPC> { new ClientPC { Name = "m4-a" } });
-            List<ClientPC> pcs = ms.GetPCs().Where(p => p.Name.ToLower().StartsWith("m4-")).OrderBy(p => p.Name).ToList();
-            Assert.Equal(new[] { "M4-A", "M4-B" }, pcs.Select(p => p.Name));
+            ms.AddPCs(new List<ClientPC> { new ClientPC { Name = "PC-A" }, new ClientPC { Name = "PC-B" } });
+            ms.AddPCs(new List<ClientPC> { new ClientPC { Name = "pc-a" } });
+            List<ClientPC> pcs = ms.GetPCs().Where(p => p.Name.ToLower().StartsWith("pc-")).OrderBy(p => p.Name).ToList();
+            Assert.Equal(new[] { "PC-A", "PC-B" }, pcs.Select(p => p.Name));
             ms.RemovePC(pcs[0]);
-            Assert.Equal("M4-B", ms.GetPCs().Single(p => p.Name.StartsWith("M4-")).Name);
-            Assert.Contains("not supported", Fault(() => ms.AddPC(new ClientPC { Name = "M4-C" })));
+            Assert.Equal("PC-B", ms.GetPCs().Single(p => p.Name.StartsWith("PC-")).Name);
+            Assert.Contains("not supported", Fault(() => ms.AddPC(new ClientPC { Name = "PC-C" })));
         }
 
         [Fact]
         public void CheckInRegistersUnknownPcsListsKnownOnesAndDropsSilentOnes()
         {
             // A restart on a database where every PC is known: only known PCs check in.
-            ms.AddPCs(new List<ClientPC> { new ClientPC { Name = "M5PC" }, new ClientPC { Name = Environment.MachineName } });
+            ms.AddPCs(new List<ClientPC> { new ClientPC { Name = "KnownPc" }, new ClientPC { Name = Environment.MachineName } });
             hosts.Stop(false);
             hosts.Stop(true);
             hosts.StartMain();
             hosts.StartClient();
             ms = hosts.MainService();
             Assert.Empty(ms.GetUnknownPCs());
-            ClientPC pc = ms.GetPCs().Single(p => p.Name == "M5PC");
+            ClientPC pc = ms.GetPCs().Single(p => p.Name == "KnownPc");
             ms.AddTasks(new List<Task> { new Task { ClientPCId = pc.Id, VMId = 9501 }, new Task { ClientPCId = pc.Id, VMId = 9502, Completed = true } });
-            Assert.Equal(new[] { 9501 }, ms.GetMyTasks("m5pc").Select(t => t.VMId));
-            Assert.Contains(ms.GetOnlinePCs(), p => p.Name == "M5PC");
-            Hosts.Wait(() => !ms.GetOnlinePCs().Any(p => p.Name == "M5PC"), 90);
+            Assert.Equal(new[] { 9501 }, ms.GetMyTasks("knownpc").Select(t => t.VMId));
+            Assert.Contains(ms.GetOnlinePCs(), p => p.Name == "KnownPc");
+            Hosts.Wait(() => !ms.GetOnlinePCs().Any(p => p.Name == "KnownPc"), 90);
 
-            Assert.Empty(ms.GetMyTasks("M5new"));
-            Assert.Contains("M5new", ms.GetUnknownPCs());
-            Assert.Contains(ms.GetPCs(), p => p.Name == "M5new");
-            Hosts.Wait(() => !ms.GetUnknownPCs().Contains("M5new"), 90);
+            Assert.Empty(ms.GetMyTasks("NewPc"));
+            Assert.Contains("NewPc", ms.GetUnknownPCs());
+            Assert.Contains(ms.GetPCs(), p => p.Name == "NewPc");
+            Hosts.Wait(() => !ms.GetUnknownPCs().Contains("NewPc"), 90);
 
             // A new PC polling on several channels at once is registered once.
             var polls = Enumerable.Range(0, 8).Select(i => hosts.MainService()).ToList();
             polls.ForEach(c => c.GetShareUNC());
             var go = new System.Threading.ManualResetEvent(false);
-            var threads = polls.Select(c => new System.Threading.Thread(() => { go.WaitOne(); c.GetMyTasks("M5par"); })).ToList();
+            var threads = polls.Select(c => new System.Threading.Thread(() => { go.WaitOne(); c.GetMyTasks("ParallelPc"); })).ToList();
             threads.ForEach(t => t.Start());
             go.Set();
             threads.ForEach(t => t.Join());
-            Assert.Single(ms.GetPCs(), p => p.Name == "M5par");
-            Assert.Equal(new[] { "M5par" }, ms.GetUnknownPCs());
+            Assert.Single(ms.GetPCs(), p => p.Name == "ParallelPc");
+            Assert.Equal(new[] { "ParallelPc" }, ms.GetUnknownPCs());
         }
 
         [Fact]
