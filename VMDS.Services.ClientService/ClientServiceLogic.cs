@@ -52,7 +52,7 @@ namespace VMDS.Services.ClientService
             {
                 get
                 {
-                    return getTi();
+                    return GetTaskInfo();
                 }
             }
 
@@ -81,7 +81,7 @@ namespace VMDS.Services.ClientService
                 }
             }
 
-            private static List<TaskDataPack> getTi()
+            private static List<TaskDataPack> GetTaskInfo()
             {
                 var res = new List<TaskDataPack>();
                 lock (Jobs)
